@@ -1,0 +1,5 @@
+using Cydalor.Core;
+using Cydalor.Core.Event;
+
+public class AdsDisabledEvent : EventHelper<AdsDisabledEvent> {
+}

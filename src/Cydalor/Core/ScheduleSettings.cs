@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Cydalor.Core {
+    public class ScheduleSettings {
+        public string key;
+        public bool repeating;
+        public int repeatCount;
+    }
+}

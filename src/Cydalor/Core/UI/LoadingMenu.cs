@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Cydalor.Core.UI
+{
+	public class LoadingMenu : UIMenu
+	{
+	}
+}

@@ -1,0 +1,14 @@
+namespace GameAnalyticsSDK
+{
+    /// <summary>
+    /// Undefined is 0, so an unset field reads as Undefined.
+    /// </summary>
+    public enum GAErrorSeverity {
+        Undefined,
+        Debug,
+        Info,
+        Warning,
+        Error,
+        Critical
+    }
+}

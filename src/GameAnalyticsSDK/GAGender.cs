@@ -1,0 +1,11 @@
+namespace GameAnalyticsSDK
+{
+    /// <summary>
+    /// Undefined is 0, so an unset field reads as Undefined.
+    /// </summary>
+    public enum GAGender {
+        Undefined,
+        male,
+        female
+    }
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+/// <summary>
+/// Sets the sorting layer for this particle effect.
+/// </summary>
+public class SortingLayerParticleEffect : MonoBehaviour {
+    public string sortingLayerName;
+    public int sortingLayerOrder;
+
+    /// <summary>
+    /// Needs a ParticleSystem on this object. The layer and order are set once, in Start, on this
+    /// object's Renderer.
+    /// </summary>
+    void Start() {
+        ((Component)this.GetComponent<ParticleSystem>()).GetComponent<Renderer>().sortingLayerName = sortingLayerName;
+        ((Component)this.GetComponent<ParticleSystem>()).GetComponent<Renderer>().sortingOrder = sortingLayerOrder;
+    }
+}
