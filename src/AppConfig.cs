@@ -29,7 +29,7 @@ public class AppConfig : IEnumerable<KeyValuePair<string, object>> {
 	/// Returns the default until Initialize has produced a Config, including when the bundled file
 	/// could not be loaded and Load returned null.
 	/// </summary>
-	public static T Get<T>(string key, T defaultValue) {
+	public static T Get<T>(string key, T defaultValue = default(T)) {
 		if (cfg != null) {
 			return cfg.Get<T> (key, defaultValue);
 		} else {
@@ -205,7 +205,7 @@ public class Config : IEnumerable<KeyValuePair<string, object>> {
 	/// read keep their old value, and a second call with another T or default for the same key gets
 	/// the first result.
 	/// </summary>
-	public T Get<T>(string key, T defaultValue) {
+	public T Get<T>(string key, T defaultValue = default(T)) {
 		if (mConfigCache.ContainsKey (key)) {
 			return (T)mConfigCache [key];
 		}

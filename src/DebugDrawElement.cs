@@ -26,10 +26,6 @@ public abstract class DebugDrawElement {
     }
 }
 
-public interface IDebugDrawElementFactory {
-    void Release(DebugDrawElement element);
-}
-
 public class DebugDrawElementFactory <T> : IDebugDrawElementFactory where T : DebugDrawElement, new() {
 
     public T Create() {

@@ -3,6 +3,7 @@ using System;
 [Flags]
 public enum AppPlatform
 {
+	NONE = 0,
 	iOS = 1,
 	WinPhone = 2,
 	Android = 3,

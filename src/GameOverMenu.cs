@@ -5,7 +5,6 @@ using Cydalor.Core.UI;
 using Cydalor.Core.Event;
 
 using DarkTonic.MasterAudio;
-using EventExtensions = Cydalor.Core.Event.EventExtensions;
 
 public class RestartGameEvent : EventHelper<RestartGameEvent> {
     public bool tutorialMode;

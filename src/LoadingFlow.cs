@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Cydalor.Core.Ads;
+using Cydalor.Core.Async;
 using Cydalor.Core.UI;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using Assets.scripts.Cydalor.Core.Async;
 using Cydalor.Core.Async;
 using Cydalor.Core.UserSettings;
 using System;
@@ -51,7 +50,7 @@ public class PlayerConfig {
 		return _userSettingsManager.HasKey(key);
 	}
 
-	public static T Get<T>(string key, T defaultValue) {
+	public static T Get<T>(string key, T defaultValue = default(T)) {
 		return _userSettingsManager.Get<T>(key, defaultValue);
 	}
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 
 using System.Collections.Generic;
-using UnityEngine.UI;
 using Cydalor.Core;
 using Cydalor.Core.Event;
 using DarkTonic.MasterAudio;

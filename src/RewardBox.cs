@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using Cydalor.Core.Utility;
-using Cydalor.Unlockables;
 using DarkTonic.MasterAudio;
 
 public class RewardBox : MonoBehaviour {

@@ -7,7 +7,6 @@ using Cydalor.Core.Ads;
 
 using Cydalor.Core.Event;
 using Cydalor.Core.UI;
-using Cydalor.Core.Diagnostics;
 
 /// <summary>
 /// Reward box picker. It also shows a reward directly through OpenRewardedState.

@@ -22,7 +22,7 @@ public class SocialGameServices : SingletonBehaviour<SocialGameServices>
         mPlugin.Init();
     }
 
-    public void SignIn(Action<bool> completeOrFailAction, bool silently)
+    public void SignIn(Action<bool> completeOrFailAction, bool silently = false)
     {
         mPlugin.SignIn(completeOrFailAction, silently);
     }

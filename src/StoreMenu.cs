@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using DarkTonic.MasterAudio;
 using Cydalor.Core.Event;
 using Cydalor.Core.UI;
-using Cydalor.Extensions;
-using Respawn;
 
 /// <summary>
 /// Store screen listing every unlockable player in a paged scroll list. The footer shows either the
@@ -114,7 +112,7 @@ public class StoreMenu : UIMenu
 
 		// A label already gone is skipped by the null check; OnAdsDisabled removes it if ads are
 		// switched off while the store is open.
-		if (!PlayerConfig.Get<bool>("AdsEnabled") 
+		if (!PlayerConfig.Get<bool>("AdsEnabled", true) 
 		    && removeAdsText != null)
 		{
 			Destroy(removeAdsText);

@@ -2,7 +2,6 @@ using UnityEngine;
 using DarkTonic.MasterAudio;
 using Cydalor.Core.Event;
 using Cydalor.Core.UI;
-using Cydalor.Extensions;
 
 /// <summary>
 /// Promo screen for one player: a preview model, the title, the price and a purchase button.
@@ -36,7 +35,7 @@ public class StorePromoMenu : UIMenu
 			renderer.sortingLayerName = "UI";
 		}
 
-		if (!PlayerConfig.Get<bool>("AdsEnabled")
+		if (!PlayerConfig.Get<bool>("AdsEnabled", true)
 			 && noAdsMark != null)
 		{
 			Destroy(noAdsMark);

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using DarkTonic.MasterAudio;
 using Cydalor.Core.Event;
 using Cydalor.Core.UI;
-using Cydalor.Extensions;
-using Respawn;
 
 /// <summary>
 /// Tutorial overlay driven by hold and release of the straw. It switches hand states and flashes

@@ -1,5 +1,4 @@
 using Cydalor.Core.Utility;
-using Cydalor.Core.Pooling;
 using Cydalor.Core.Event;
 
 namespace Cydalor.Core

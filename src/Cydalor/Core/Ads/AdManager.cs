@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using System.Collections;
+using Cydalor.Core.Async;
 
 namespace Cydalor.Core.Ads {
 
@@ -218,7 +219,7 @@ namespace Cydalor.Core.Ads {
             PreloadAd(adType.ToString(), null, null, null);
         }
 
-        public void PreloadAd(AdTypes adType, AdPreloadCompletedDelegate preloadComplete, AdPreloadFailedDelegate preloadFailed, Dictionary<string, System.Object> requestParams)
+        public void PreloadAd(AdTypes adType, AdPreloadCompletedDelegate preloadComplete, AdPreloadFailedDelegate preloadFailed, Dictionary<string, System.Object> requestParams = null)
         {
             PreloadAd(adType.ToString(), preloadComplete, preloadFailed, requestParams);
         }

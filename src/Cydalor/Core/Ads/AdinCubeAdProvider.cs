@@ -224,7 +224,7 @@ namespace Cydalor.Core.Ads
 					bootAd.OnAdLoaded += HandleBootCached;
 					bootAd.OnAdFailedToLoad += HandleBootCacheFail;
 					bootAd.OnAdClosed += HandleBootClosed;
-					bootAd.LoadAd(new AdRequest.Builder().Build());
+					bootAd.LoadAd(new GoogleMobileAds.Api.AdRequest.Builder().Build());
 					break;
 				case adInterstitial:
 					tokenInterstitial = preloadRequestToken;
@@ -270,11 +270,9 @@ namespace Cydalor.Core.Ads
 			{
 				case adBoot:
 					UnityEngine.Debug.LogFormat("Current boot token is: {0}", tokenBoot);
-					// When no ad is loaded, failure is reported with the stored preload token, not
-					// with requestToken.
 					if (bootAd == null || !bootAd.IsLoaded())
 					{
-						adUnavailableDelegate(tokenBoot);
+						adUnavailableDelegate(requestToken);
 					}
 					else
 					{

@@ -70,9 +70,9 @@ namespace Cydalor.Core.UI
 			uiMenuMap.Remove(type);
 		}
 
-		public void ShowMenu<T>() where T : UIMenu
+		public void ShowMenu<T>(object tag = null) where T : UIMenu
 		{
-			ShowMenu<T>(null);
+			ShowMenu<T>(null, tag);
 		}
 
 		public void ShowMenu<T>(Action completeCallback) where T : UIMenu

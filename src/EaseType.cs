@@ -1,0 +1,40 @@
+/// <summary>
+/// The easing curves Easing.Ease knows.
+/// </summary>
+public enum EaseType
+{
+	Linear,
+	QuadraticIn,
+	QuadraticOut,
+	QuadraticInOut,
+	CubicIn,
+	CubicOut,
+	CubicInOut,
+	QuarticIn,
+	QuarticOut,
+	QuarticInOut,
+	QuinticIn,
+	QuinticOut,
+	QuinticInOut,
+	SinusoidalIn,
+	SinusoidalOut,
+	SinusoidalInOut,
+	ExponentialIn,
+	ExponentialOut,
+	ExponentialInOut,
+	CircularIn,
+	CircularOut,
+	CircularInOut,
+	BounceIn,
+	BounceOut,
+	BounceInOut,
+	BackIn,
+	BackOut,
+	BackInOut,
+	ElasticIn,
+	ElasticOut,
+	ElasticInOut,
+	Shake,
+	Spring,
+	Punch
+}
