@@ -48,8 +48,10 @@ public class PurchasePluginUnity : PurchasePlugin, IStoreListener {
 
     public override void RestorePurchases() {
         if (controller == null || extensions == null) {
+            purchaseRestoreFailedDelegate("Store not initialized");
             return;
         }
+        purchaseRestoredDelegate();
     }
 
     public override void PerformPurchase(string purchaseID) {
