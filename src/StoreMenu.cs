@@ -172,8 +172,8 @@ public class StoreMenu : UIMenu
 	void OnUnlockedPlayer(UnlockedPlayerEvent evt)
 	{
 		// Refreshes the footer only when the unlocked player is the one on screen, replacing the
-		// price with the use text.
-		if (selectedPlayer.Id.Equals(evt.PlayerId))
+		// price with the use text; nothing is on screen before the store is first shown.
+		if (selectedPlayer != null && selectedPlayer.Id.Equals(evt.PlayerId))
 		{
 			SetTileData(selectedPlayer);
 		}
