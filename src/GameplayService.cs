@@ -679,7 +679,7 @@ public class GameplayService : Service<GameplayService> {
 
 			Theme unlocked = UI.UIManager.Main.GetMenu<GameOverMenu>().themeSelector.ShowLastUnlocked(rewarded);
 
-			if (unlocked != Theme.Dirt) {
+			if (unlocked != Theme.Dirt && unlocked != Theme.Any) {
 				Theme = unlocked;
 			}
 		};
