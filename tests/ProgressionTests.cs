@@ -36,7 +36,7 @@ public class ProgressionTests : IDisposable
 	/// EngineHost.Reset forgets objects without their messages, so the services are destroyed first
 	/// to let PlayerLevelService leave the Context's dispatcher.
 	/// </summary>
-	private static void StopServices()
+	internal static void StopServices()
 	{
 		Context context = Singleton<Context>.Instance;
 		if (context.IsServiceRegistered<UnlockablesService>())
