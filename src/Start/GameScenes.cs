@@ -113,7 +113,7 @@ public static class GameScenes
 	{
 		var menu = Menu<PlayScreenMenu>(ui);
 		var go = menu.gameObject;
-		Text(go, "Title", "OIL HUNT");
+		Text(go, "Title", "MAIN MENU");
 		Button(go, "PlayGame", menu);
 		Button(go, "OpenStore", menu);
 		menu.muteButtonSprite = Button(go, "MuteGame", menu).gameObject.AddComponent<tk2dSprite>();
