@@ -215,7 +215,12 @@ public class JobsPaidTests
 		finally
 		{
 			UnityEngine.Purchasing.StandInStore.AnswerPaid = false;
+			// Reset runs no messages: disabling every object first takes the game's handlers off
+			// the static delegates and dispatchers that the other tests of this process share.
 			ProgressionTests.StopServices();
+			foreach(UnityEngine.Transform root in UnityEngine.Object.FindObjectsOfType<UnityEngine.Transform>())
+				if(root.parent == null)
+					root.gameObject.SetActive(false);
 			UnityEngine.EngineHost.Reset();
 			System.IO.Directory.Delete(data, true);
 		}
