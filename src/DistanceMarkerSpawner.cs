@@ -14,7 +14,7 @@ public class DistanceMarkerSpawner : CoreBehaviour
 	/// One marker per theme; the first serves a theme that has none.
 	/// </summary>
 	public List<PortalDistanceMarker> markerPrefabs = new List<PortalDistanceMarker>();
-	public Vector3 offset = new Vector3(0f, 1.5f, 0f);
+	private readonly Vector3 mOffset = new Vector3(0f, 1.5f, 0f);
 
 	private PortalDistanceMarker mMarker;
 
@@ -55,7 +55,7 @@ public class DistanceMarkerSpawner : CoreBehaviour
 			Destroy(mMarker.gameObject);
 		}
 
-		Vector3 position = GetContext().GetService<CheckpointService>().GetNextCheckpointPosition() + offset;
+		Vector3 position = GetContext().GetService<CheckpointService>().GetNextCheckpointPosition() + mOffset;
 		mMarker = Instantiate(prefab);
 		mMarker.transform.position = position;
 		LevelPanner.MainPanner.AddChild(mMarker.transform);

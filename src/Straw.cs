@@ -11,13 +11,12 @@ using UnityEngine;
 /// </summary>
 public class Straw : CoreBehaviour
 {
-	public float expandSpeed = 4f;          // units a second while held ("Gameplay.StrawSpeed")
-	public float insertTime = 0.25f;        // seconds the plunge takes ("Gameplay.StrawInsertTime")
-	public float perfectTolerance = 0.2f;   // tip within this of the oil's base is perfect ("Gameplay.PerfectTolerance")
-	public float length = 0.5f;
-
 	public bool IsExpanding { get; private set; }
 
+	private float mExpandSpeed = 4f;         // units a second while held ("Gameplay.StrawSpeed")
+	private float mInsertTime = 0.25f;       // seconds the plunge takes ("Gameplay.StrawInsertTime")
+	private float mPerfectTolerance = 0.2f;  // tip within this of the oil's base is perfect ("Gameplay.PerfectTolerance")
+	private float mLength = 0.5f;
 	private BoxCollider2D mCollider;
 	private OilCave mCave;
 	private EventHandle<StrawEnteredCaveEvent> mEnteredHandle;
@@ -27,12 +26,12 @@ public class Straw : CoreBehaviour
 	{
 		base.Awake();
 
-		expandSpeed = AppConfig.Get<float>("Gameplay.StrawSpeed", expandSpeed);
-		insertTime = AppConfig.Get<float>("Gameplay.StrawInsertTime", insertTime);
-		perfectTolerance = AppConfig.Get<float>("Gameplay.PerfectTolerance", perfectTolerance);
+		mExpandSpeed = AppConfig.Get<float>("Gameplay.StrawSpeed", mExpandSpeed);
+		mInsertTime = AppConfig.Get<float>("Gameplay.StrawInsertTime", mInsertTime);
+		mPerfectTolerance = AppConfig.Get<float>("Gameplay.PerfectTolerance", mPerfectTolerance);
 
 		mCollider = GetComponent<BoxCollider2D>();
-		SetLength(length);
+		SetLength(mLength);
 
 		mEnteredHandle = GetEventDispatcher().Subscribe<StrawEnteredCaveEvent>(OnEnteredCave);
 		mExitedHandle = GetEventDispatcher().Subscribe<StrawExitedCaveEvent>(OnExitedCave);
@@ -51,7 +50,7 @@ public class Straw : CoreBehaviour
 
 		if (IsExpanding)
 		{
-			SetLength(length + expandSpeed * Time.deltaTime);
+			SetLength(mLength + mExpandSpeed * Time.deltaTime);
 		}
 	}
 
@@ -80,9 +79,9 @@ public class Straw : CoreBehaviour
 	/// </summary>
 	public IEnumerator ExpandToHeight(float h)
 	{
-		while (length < h)
+		while (mLength < h)
 		{
-			SetLength(Mathf.Min(h, length + expandSpeed * Time.deltaTime));
+			SetLength(Mathf.Min(h, mLength + mExpandSpeed * Time.deltaTime));
 			yield return null;
 		}
 	}
@@ -96,13 +95,13 @@ public class Straw : CoreBehaviour
 		IsExpanding = false;
 
 		float startY = transform.position.y;
-		float endY = groundY - length;
+		float endY = groundY - mLength;
 		float t = 0f;
-		while (t < insertTime)
+		while (t < mInsertTime)
 		{
 			yield return null;
 			t += Time.deltaTime;
-			SetTipY(Easing.Ease(startY, endY, insertTime, Mathf.Min(t, insertTime), EaseType.QuadraticIn));
+			SetTipY(Easing.Ease(startY, endY, mInsertTime, Mathf.Min(t, mInsertTime), EaseType.QuadraticIn));
 		}
 		SetTipY(endY);
 
@@ -125,7 +124,7 @@ public class Straw : CoreBehaviour
 
 	public bool IsPerfect()
 	{
-		return IsInOil() && TipY() - mCave.OilBase() <= perfectTolerance;
+		return IsInOil() && TipY() - mCave.OilBase() <= mPerfectTolerance;
 	}
 
 	/// <summary>
@@ -173,7 +172,7 @@ public class Straw : CoreBehaviour
 
 	private void SetLength(float l)
 	{
-		length = l;
+		mLength = l;
 		if (mCollider != null)
 		{
 			mCollider.size = new Vector2(mCollider.size.x, l);

@@ -74,7 +74,7 @@ public class GameplayTests : IDisposable
 	/// </summary>
 	private static OilCave Cave(float x, float oilLevel)
 	{
-		LevelBlock block = UnityEngine.Object.Instantiate(GameplayPrefabs.LevelBlockPrefabs[0]);
+		LevelBlock block = UnityEngine.Object.Instantiate(Resources.Load<LevelBlock>("LevelBlocks/Dirt/Block_Small"));
 		block.transform.position = new Vector3(x, 0f, 0f);
 		EngineHost.Step();
 		OilCave cave = block.GetComponentInChildren<OilCave>();
@@ -87,7 +87,7 @@ public class GameplayTests : IDisposable
 	/// </summary>
 	private static Straw Plunge(OilCave cave, float tipY)
 	{
-		Straw straw = UnityEngine.Object.Instantiate(GameplayPrefabs.StrawPrefab);
+		Straw straw = UnityEngine.Object.Instantiate(Resources.Load<Straw>("Prefabs/Straw"));
 		straw.transform.position = new Vector3(cave.transform.position.x, 0.3f, 0f);
 		Run(straw, straw.ExpandToHeight(-tipY));
 		Run(straw, straw.InsertIntoGround(0f));
@@ -131,9 +131,7 @@ public class GameplayTests : IDisposable
 	/// </summary>
 	private static float Tolerance()
 	{
-		Straw straw = UnityEngine.Object.Instantiate(GameplayPrefabs.StrawPrefab);
-		straw.transform.position = new Vector3(-50f, 10f, 0f);
-		return straw.perfectTolerance;
+		return AppConfig.Get<float>("Gameplay.PerfectTolerance");
 	}
 
 	[Fact]
@@ -175,13 +173,13 @@ public class GameplayTests : IDisposable
 		LevelPanner main = BuildLevel();
 		main.Reset(false);
 		List<float> xs = CheckpointXs();
-		Assert.Equal(GameplayPrefabs.BlocksLaid, xs.Count);
+		Assert.Equal(main.numBlocks, xs.Count);
 		for (int i = 0; i < xs.Count; i++)
 		{
 			Assert.Equal(xs[i], main.GetBlock(i).GetComponentInChildren<Checkpoint>().transform.position.x, 3);
 			if (i > 0)
 			{
-				Assert.Equal(GameplayPrefabs.BlockWidth, xs[i] - xs[i - 1], 3);
+				Assert.Equal(main.GetBlock(i - 1).width, xs[i] - xs[i - 1], 3);
 			}
 		}
 
@@ -194,10 +192,10 @@ public class GameplayTests : IDisposable
 		// The first block now ends left of the panner's origin: it goes, and a new one is laid last.
 		LevelBlock first = main.GetBlock(0);
 		LevelBlock second = main.GetBlock(1);
-		main.Pan(GameplayPrefabs.BlockWidth - 2f);
+		main.Pan(first.width - 2f);
 		List<float> after = CheckpointXs();
 		Assert.Same(second, main.GetBlock(0));
-		Assert.Equal(GameplayPrefabs.BlocksLaid, after.Count);
+		Assert.Equal(main.numBlocks, after.Count);
 		Assert.Equal(xs.Last() - 0.5f, after.Last(), 3);
 		EngineHost.Step();
 		Assert.True(first == null);

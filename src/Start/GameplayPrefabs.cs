@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 /// <summary>
@@ -13,22 +12,22 @@ using UnityEngine;
 /// </summary>
 public static class GameplayPrefabs
 {
-	public const string StrawPath = "Prefabs/Straw";
-	public const string PortalPath = "Prefabs/Portal";
-	public const string HeavenBlockPath = "Prefabs/HeavenBlock";
-	public const string DistanceMarkerPath = "Prefabs/PortalDistanceMarker";
-	public const string LevelBlocksPath = "LevelBlocks";
+	private const string StrawPath = "Prefabs/Straw";
+	private const string PortalPath = "Prefabs/Portal";
+	private const string HeavenBlockPath = "Prefabs/HeavenBlock";
+	private const string DistanceMarkerPath = "Prefabs/PortalDistanceMarker";
+	private const string LevelBlocksPath = "LevelBlocks";
 
-	public const float BlockWidth = 8f;
-	public const float CheckpointX = 3f;
-	public const int BlocksLaid = 8;
+	private const float BlockWidth = 8f;
+	private const float CheckpointX = 3f;
+	private const int BlocksLaid = 8;
 	/// <summary>
 	/// How far left of the player the panners start; a block is dropped once it is wholly left of it.
 	/// </summary>
-	public const float PannerOriginBehindPlayer = 2f;
+	private const float PannerOriginBehindPlayer = 2f;
 
-	public static readonly Vector3 StrawSpawnOffset = new Vector3(0.5f, 0.3f, 0f);
-	public static readonly Vector3 StrawCarryOffset = new Vector3(-0.4f, 0.6f, 0f);
+	private static readonly Vector3 StrawSpawnOffset = new Vector3(0.5f, 0.3f, 0f);
+	private static readonly Vector3 StrawCarryOffset = new Vector3(-0.4f, 0.6f, 0f);
 
 	private class CaveKind
 	{
@@ -72,22 +71,6 @@ public static class GameplayPrefabs
 	}
 
 	/// <summary>
-	/// The straw prefab ("Prefabs/Straw"): a Straw with a trigger BoxCollider2D, tip at its transform.
-	/// </summary>
-	public static Straw StrawPrefab
-	{
-		get { return Straw().GetComponent<Straw>(); }
-	}
-
-	/// <summary>
-	/// All level blocks, three caves deep for each world theme ("LevelBlocks/&lt;Theme&gt;/Block_&lt;cave&gt;").
-	/// </summary>
-	public static List<LevelBlock> LevelBlockPrefabs
-	{
-		get { return Blocks(); }
-	}
-
-	/// <summary>
 	/// Gives a player (prefab or object) its two straw spawn points, in use and carried, wired to
 	/// the straw prefab.
 	/// </summary>
@@ -115,18 +98,17 @@ public static class GameplayPrefabs
 		LevelPanner optional = AddPanner("OptionalPanner", origin, new List<LevelBlock> { Stars().GetComponent<LevelBlock>() });
 		optional.isOptional = true;
 
-		HeavenSpawner heaven = new GameObject("HeavenSpawner").AddComponent<HeavenSpawner>();
+		HeavenSpawner heaven = Build.Add<HeavenSpawner>("HeavenSpawner", null);
 		heaven.heavenBlockPrefab = HeavenBlock().GetComponent<LevelBlock>();
 
-		DistanceMarkerSpawner markers = new GameObject("DistanceMarkerSpawner").AddComponent<DistanceMarkerSpawner>();
+		DistanceMarkerSpawner markers = Build.Add<DistanceMarkerSpawner>("DistanceMarkerSpawner", null);
 		markers.markerPrefabs.Add(Marker().GetComponent<PortalDistanceMarker>());
 	}
 
 	private static LevelPanner AddPanner(string name, Vector3 origin, List<LevelBlock> prefabs)
 	{
-		GameObject go = new GameObject(name);
-		go.transform.position = origin;
-		LevelPanner panner = go.AddComponent<LevelPanner>();
+		LevelPanner panner = Build.Add<LevelPanner>(name, null);
+		panner.transform.position = origin;
 		panner.numBlocks = BlocksLaid;
 		panner.blockPrefabs = prefabs;
 		return panner;
@@ -134,70 +116,51 @@ public static class GameplayPrefabs
 
 	private static SpawnPoint AddSpawn(Transform parent, string name, Vector3 offset)
 	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent;
-		go.transform.localPosition = offset;
-		SpawnPoint spawn = go.AddComponent<SpawnPoint>();
+		SpawnPoint spawn = AddChild(parent.gameObject, name, offset).AddComponent<SpawnPoint>();
 		spawn.prefab = Straw();
 		return spawn;
 	}
 
 	private static GameObject Straw()
 	{
-		if (sStraw == null)
-		{
-			sStraw = EngineHost.RegisterPrefab(StrawPath, () => {
-				GameObject go = new GameObject("Straw");
-				BoxCollider2D collider = go.AddComponent<BoxCollider2D>();
-				collider.isTrigger = true;
-				collider.size = new Vector2(0.2f, 0.5f);
-				collider.offset = new Vector2(0f, 0.25f);
-				go.AddComponent<SpriteRenderer>();
-				go.AddComponent<Straw>();
-				return go;
-			});
-		}
-		return sStraw;
+		return Prefab(ref sStraw, StrawPath, () => {
+			GameObject go = new GameObject("Straw");
+			BoxCollider2D collider = go.AddComponent<BoxCollider2D>();
+			collider.isTrigger = true;
+			collider.size = new Vector2(0.2f, 0.5f);
+			collider.offset = new Vector2(0f, 0.25f);
+			go.AddComponent<SpriteRenderer>();
+			go.AddComponent<Straw>();
+			return go;
+		});
 	}
 
 	private static GameObject Portal()
 	{
-		if (sPortal == null)
-		{
-			sPortal = EngineHost.RegisterPrefab(PortalPath, () => {
-				GameObject go = new GameObject("Portal");
-				go.AddComponent<SpriteRenderer>().localBounds = new Bounds(new Vector3(0f, 1f, 0f), new Vector3(1.5f, 2f, 0f));
-				go.AddComponent<Portal>();
-				return go;
-			});
-		}
-		return sPortal;
+		return Prefab(ref sPortal, PortalPath, () => {
+			GameObject go = new GameObject("Portal");
+			go.AddComponent<SpriteRenderer>().localBounds = new Bounds(new Vector3(0f, 1f, 0f), new Vector3(1.5f, 2f, 0f));
+			go.AddComponent<Portal>();
+			return go;
+		});
 	}
 
 	private static GameObject HeavenBlock()
 	{
-		if (sHeavenBlock == null)
-		{
-			sHeavenBlock = EngineHost.RegisterPrefab(HeavenBlockPath, () => BuildBlock("HeavenBlock", Theme.Any, kHeavenCave));
-		}
-		return sHeavenBlock;
+		return Prefab(ref sHeavenBlock, HeavenBlockPath, () => BuildBlock("HeavenBlock", Theme.Any, kHeavenCave));
 	}
 
 	private static GameObject Marker()
 	{
-		if (sMarker == null)
-		{
-			sMarker = EngineHost.RegisterPrefab(DistanceMarkerPath, () => {
-				GameObject go = new GameObject("PortalDistanceMarker");
-				PortalDistanceMarker marker = go.AddComponent<PortalDistanceMarker>();
-				GameObject image = AddChild(go, "Image", Vector3.zero);
-				SetSerializedField(marker, "imageRenderer", image.AddComponent<MeshRenderer>());
-				GameObject text = AddChild(go, "Distance", new Vector3(0f, 0.5f, 0f));
-				SetSerializedField(marker, "textDistance", text.AddComponent<tk2dTextMesh>());
-				return go;
-			});
-		}
-		return sMarker;
+		return Prefab(ref sMarker, DistanceMarkerPath, () => {
+			GameObject go = new GameObject("PortalDistanceMarker");
+			PortalDistanceMarker marker = go.AddComponent<PortalDistanceMarker>();
+			GameObject image = AddChild(go, "Image", Vector3.zero);
+			Build.Set(marker, "imageRenderer", image.AddComponent<MeshRenderer>());
+			GameObject text = AddChild(go, "Distance", new Vector3(0f, 0.5f, 0f));
+			Build.Set(marker, "textDistance", text.AddComponent<tk2dTextMesh>());
+			return go;
+		});
 	}
 
 	private static List<LevelBlock> Blocks()
@@ -224,38 +187,48 @@ public static class GameplayPrefabs
 
 	private static GameObject Clouds()
 	{
-		if (sClouds == null)
-		{
-			sClouds = EngineHost.RegisterPrefab(LevelBlocksPath + "/Effects/Clouds", () => BuildDecor("Clouds", Theme.Any, 4f));
-		}
-		return sClouds;
+		return Prefab(ref sClouds, LevelBlocksPath + "/Effects/Clouds", () => BuildDecor("Clouds", Theme.Any, 4f));
 	}
 
 	private static GameObject Stars()
 	{
-		if (sStars == null)
-		{
-			sStars = EngineHost.RegisterPrefab(LevelBlocksPath + "/Moon/Stars", () => BuildDecor("Stars", Theme.Moon, 6f));
-		}
-		return sStars;
+		return Prefab(ref sStars, LevelBlocksPath + "/Moon/Stars", () => BuildDecor("Stars", Theme.Moon, 6f));
 	}
 
-	private static GameObject BuildDecor(string name, Theme theme, float height)
+	/// <summary>
+	/// The prefab registered at path, built and registered on first use (again after a host reset).
+	/// </summary>
+	private static GameObject Prefab(ref GameObject cache, string path, System.Func<GameObject> build)
+	{
+		if (cache == null)
+		{
+			cache = EngineHost.RegisterPrefab(path, build);
+		}
+		return cache;
+	}
+
+	/// <summary>
+	/// An empty level block of the theme, BlockWidth wide.
+	/// </summary>
+	private static GameObject NewBlock(string name, Theme theme)
 	{
 		GameObject go = new GameObject(name);
 		LevelBlock block = go.AddComponent<LevelBlock>();
 		block.width = BlockWidth;
 		block.theme = theme;
+		return go;
+	}
+
+	private static GameObject BuildDecor(string name, Theme theme, float height)
+	{
+		GameObject go = NewBlock(name, theme);
 		AddChild(go, "Sprite", new Vector3(BlockWidth / 2f, height, 0f)).AddComponent<SpriteRenderer>();
 		return go;
 	}
 
 	private static GameObject BuildBlock(string name, Theme theme, CaveKind kind)
 	{
-		GameObject go = new GameObject(name);
-		LevelBlock block = go.AddComponent<LevelBlock>();
-		block.width = BlockWidth;
-		block.theme = theme;
+		GameObject go = NewBlock(name, theme);
 
 		GameObject ground = AddChild(go, "Ground", new Vector3(BlockWidth / 2f, -0.5f, 0f));
 		ground.AddComponent<MeshRenderer>().localBounds = new Bounds(Vector3.zero, new Vector3(BlockWidth, 1f, 0f));
@@ -284,17 +257,8 @@ public static class GameplayPrefabs
 
 	private static GameObject AddChild(GameObject parent, string name, Vector3 localPosition)
 	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
+		GameObject go = Build.Obj(name, parent);
 		go.transform.localPosition = localPosition;
 		return go;
-	}
-
-	/// <summary>
-	/// Sets a private [SerializeField] field, as the engine's scene loading would.
-	/// </summary>
-	private static void SetSerializedField(object target, string field, object value)
-	{
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 	}
 }

@@ -106,7 +106,7 @@ public static class Look
 			if(straw != null)
 			{
 				float tipDepth = ground - straw.transform.position.y;
-				sb.Append("; straw length ").Append(F(straw.length));
+				sb.Append("; straw length ").Append(F(straw.GetBounds().size.y));
 				if(tipDepth > 0.01f)
 					sb.Append(", tip ").Append(F(tipDepth)).Append(" deep");
 			}

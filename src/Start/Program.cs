@@ -44,7 +44,7 @@ public class Host
 	const float kSettleSeconds = 1.2f;
 	const float kBootLimitSeconds = 30f;
 
-	public const string Usage = "commands: look | click <button> (or Menu/Button) | hold <seconds> | down | up | back | popup <button text> | swipe left|right | wait <seconds> | quit";
+	const string Usage = "commands: look | click <button> (or Menu/Button) | hold <seconds> | down | up | back | popup <button text> | swipe left|right | wait <seconds> | quit";
 
 	readonly bool mPaced;
 	readonly Stopwatch mClock = Stopwatch.StartNew();

@@ -65,13 +65,11 @@ public static class MNP
 {
 	public static void ShowPreloader(string title, string message)
 	{
-		NativeDialogHost.PreloaderShown = true;
 		Console.WriteLine("[Preloader] shown");
 	}
 
 	public static void HidePreloader()
 	{
-		NativeDialogHost.PreloaderShown = false;
 		Console.WriteLine("[Preloader] hidden");
 	}
 }
@@ -94,9 +92,6 @@ public static class NativeDialogHost
 	{
 		get { return sOpen.ConvertAll(d => d.Line).AsReadOnly(); }
 	}
-
-	/// <summary>Whether the MNP preloader (activity spinner) is up.</summary>
-	public static bool PreloaderShown { get; internal set; }
 
 	internal static void Add(string title, string message, List<KeyValuePair<string, Action>> actions)
 	{
@@ -123,12 +118,5 @@ public static class NativeDialogHost
 			}
 		}
 		return false;
-	}
-
-	/// <summary>For tests: forgets every open dialog and the preloader.</summary>
-	public static void Reset()
-	{
-		sOpen.Clear();
-		PreloaderShown = false;
 	}
 }

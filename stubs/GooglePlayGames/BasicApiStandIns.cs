@@ -18,7 +18,6 @@ namespace GooglePlayGames.BasicApi
 {
 	public enum CommonStatusCodes
 	{
-		Success = 0
 	}
 
 	public class PlayerStats

@@ -6,9 +6,9 @@ using System.IO;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+	public enum RuntimePlatform { Android = 11 }
 
-	public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+	public enum LogType { Error = 0, Warning = 2, Log = 3, Exception = 4 }
 
 	public static class Application
 	{
@@ -19,8 +19,6 @@ namespace UnityEngine
 		internal static string sLoadedLevelName = "";
 
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isPlaying { get { return true; } }
 		public static string loadedLevelName { get { return sLoadedLevelName; } }
 
 		/// <summary>EngineHost.PersistentDataPath (made if missing).</summary>
@@ -53,11 +51,7 @@ namespace UnityEngine
 
 		public static float time { get { return (float)sTime; } }
 		public static float deltaTime { get { return kFrame * sTimeScale; } }
-		public static float unscaledTime { get { return (float)sUnscaled; } }
-		public static float unscaledDeltaTime { get { return kFrame; } }
 		public static float realtimeSinceStartup { get { return (float)sUnscaled; } }
-		public static float timeScale { get { return sTimeScale; } set { sTimeScale = Math.Max(0f, value); } }
-		public static int frameCount { get { return World.Frame; } }
 
 		internal static void Advance() { sTime += (double)kFrame * sTimeScale; sUnscaled += kFrame; }
 		internal static void Reset() { sTime = sUnscaled = 0; sTimeScale = 1f; }
@@ -65,11 +59,7 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-		Menu = 319, Mouse0 = 323, Mouse1, Mouse2
+		Escape = 27
 	}
 
 	/// <summary>Mouse and keys as the host sets them (EngineHost.SetMouseButton, PressKey); Down / Up only in the frame of the change.</summary>
@@ -83,10 +73,7 @@ namespace UnityEngine
 		public static Vector3 mousePosition { get { return sMousePosition; } }
 		public static bool GetMouseButton(int button) { return button >= 0 && button < 3 && sHeld[button]; }
 		public static bool GetMouseButtonDown(int button) { return button >= 0 && button < 3 && sDown[button]; }
-		public static bool GetMouseButtonUp(int button) { return button >= 0 && button < 3 && sUp[button]; }
 		public static bool GetKeyDown(KeyCode key) { return sKeysDown.Contains(key); }
-		public static bool GetKey(KeyCode key) { return sKeysDown.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return sKeysUp.Contains(key); }
 
 		internal static void QueueMouse(int button, bool down) { sQueued[button].Enqueue(down); }
 		internal static void QueueKey(KeyCode key) { sKeysQueued.Add(key); }
@@ -123,16 +110,11 @@ namespace UnityEngine
 	{
 		static readonly object sLock = new object();
 
-		public static bool isDebugBuild { get { return false; } }
-
 		public static void Log(object message) { Write(LogType.Log, message); }
-		public static void Log(object message, Object context) { Write(LogType.Log, message); }
 		public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args)); }
 		public static void LogWarning(object message) { Write(LogType.Warning, message); }
-		public static void LogWarning(object message, Object context) { Write(LogType.Warning, message); }
 		public static void LogWarningFormat(string format, params object[] args) { Write(LogType.Warning, string.Format(format, args)); }
 		public static void LogError(object message) { Write(LogType.Error, message); }
-		public static void LogError(object message, Object context) { Write(LogType.Error, message); }
 		public static void LogErrorFormat(string format, params object[] args) { Write(LogType.Error, string.Format(format, args)); }
 		public static void LogException(Exception exception) { LogException(exception, null); }
 

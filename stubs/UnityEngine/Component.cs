@@ -18,20 +18,10 @@ namespace UnityEngine
 		public string tag { get { return mGameObject.tag; } set { mGameObject.tag = value; } }
 		public bool CompareTag(string t) { return mGameObject.CompareTag(t); }
 
-		public Component GetComponent(Type type) { return mGameObject.GetComponent(type); }
 		public T GetComponent<T>() { return mGameObject.GetComponent<T>(); }
-		public Component[] GetComponents(Type type) { return mGameObject.GetComponents(type); }
-		public T[] GetComponents<T>() { return mGameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return mGameObject.GetComponentInChildren<T>(includeInactive); }
-		public Component GetComponentInChildren(Type type, bool includeInactive = false) { return mGameObject.GetComponentInChildren(type, includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return mGameObject.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>(bool includeInactive = false) { return mGameObject.GetComponentInParent<T>(includeInactive); }
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) { return mGameObject.GetComponentsInParent<T>(includeInactive); }
-
-		public void SendMessage(string methodName) { mGameObject.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { mGameObject.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { mGameObject.SendMessage(methodName, value, options); }
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { mGameObject.BroadcastMessage(methodName, parameter, options); }
 	}
 
 	public class Behaviour : Component
@@ -72,15 +62,11 @@ namespace UnityEngine
 		}
 
 		public void StopCoroutine(Coroutine routine) { if (routine != null) Coroutines.Stop(c => c == routine); }
-		public void StopCoroutine(IEnumerator routine) { if (routine != null) Coroutines.Stop(c => c.mOwner == this && c.mRoot == routine); }
 		public void StopCoroutine(string methodName) { Coroutines.Stop(c => c.mOwner == this && c.mName == methodName); }
 		public void StopAllCoroutines() { Coroutines.Stop(c => c.mOwner == this); }
 
 		/// <summary>Calls the named method after time seconds of game time.</summary>
 		public void Invoke(string methodName, float time) { World.Invokes.Add(new World.InvokeEntry { Owner = this, Name = methodName, Time = Time.sTime + time }); }
-		public void CancelInvoke() { World.Invokes.RemoveAll(e => e.Owner == this); }
-		public void CancelInvoke(string methodName) { World.Invokes.RemoveAll(e => e.Owner == this && e.Name == methodName); }
-		public bool IsInvoking(string methodName) { return World.Invokes.Exists(e => e.Owner == this && e.Name == methodName); }
 
 		public static void print(object message) { Debug.Log(message); }
 	}

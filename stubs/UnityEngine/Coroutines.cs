@@ -29,7 +29,6 @@ namespace UnityEngine
 	{
 		internal enum Wait { Frame, Seconds, EndOfFrame, Other }
 		internal MonoBehaviour mOwner;
-		internal IEnumerator mRoot;
 		internal string mName;
 		internal readonly Stack<IEnumerator> mStack = new Stack<IEnumerator>();
 		internal bool mDone;
@@ -52,7 +51,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + (Object.Dead(owner) ? "null" : owner.name) + "' is inactive!");
 				return null;
 			}
-			var c = new Coroutine { mOwner = owner, mRoot = routine, mName = name };
+			var c = new Coroutine { mOwner = owner, mName = name };
 			c.mStack.Push(routine);
 			sAll.Add(c);
 			Advance(c);

@@ -28,7 +28,6 @@ namespace UnityEngine
 		public static void Step() { World.Step(); }
 
 		public static bool QuitRequested { get; internal set; }
-		public static int FrameCount { get { return World.Frame; } }
 
 		public static string PersistentDataPath
 		{
@@ -44,7 +43,6 @@ namespace UnityEngine
 
 		/// <summary>Queued: each frame takes at most one change per button.</summary>
 		public static void SetMouseButton(int button, bool down) { Input.QueueMouse(button, down); }
-		public static Vector3 MousePosition { get { return Input.sMousePosition; } set { Input.sMousePosition = value; } }
 		/// <summary>Down (and held) in the next frame only, up in the one after.</summary>
 		public static void PressKey(KeyCode key) { Input.QueueKey(key); }
 

@@ -67,17 +67,10 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-		public Component[] GetComponents(Type type) { return Collect<Component>(type, false, false, false); }
-		public T[] GetComponents<T>() { return Collect<T>(typeof(T), false, false, false); }
 		public T GetComponentInChildren<T>(bool includeInactive = false)
 		{
 			var all = Collect<T>(typeof(T), true, false, includeInactive);
 			return all.Length > 0 ? all[0] : default(T);
-		}
-		public Component GetComponentInChildren(Type type, bool includeInactive = false)
-		{
-			var all = Collect<Component>(type, true, false, includeInactive);
-			return all.Length > 0 ? all[0] : null;
 		}
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return Collect<T>(typeof(T), true, false, includeInactive); }
 		public T GetComponentInParent<T>(bool includeInactive = false)
@@ -85,7 +78,6 @@ namespace UnityEngine
 			var all = Collect<T>(typeof(T), false, true, includeInactive);
 			return all.Length > 0 ? all[0] : default(T);
 		}
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) { return Collect<T>(typeof(T), false, true, includeInactive); }
 
 		T[] Collect<T>(Type type, bool down, bool up, bool includeInactive)
 		{
@@ -130,20 +122,7 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			var all = FindGameObjectsWithTag(tag);
-			return all.Length > 0 ? all[0] : null;
-		}
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			return World.Objects.FindAll(go => !go.mDestroyed && !go.mIsAsset && go.mTag == tag && go.activeInHierarchy).ToArray();
-		}
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 		/// <summary>Calls the method of that name (any visibility) on every script of this object; value goes to a one-parameter method.</summary>
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
@@ -151,9 +130,6 @@ namespace UnityEngine
 			if (!got && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
 		/// <summary>SendMessage to this object and each of its active children, depth first.</summary>
 		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
 		{

@@ -12,11 +12,6 @@ namespace UnityEngine
 
 		/// <summary>World-space box (no rotation) around the collider.</summary>
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
-		public bool OverlapPoint(Vector2 point)
-		{
-			Bounds b = bounds;
-			return point.x >= b.min.x && point.x <= b.max.x && point.y >= b.min.y && point.y <= b.max.y;
-		}
 		internal bool Live { get { return !mDestroyed && mEnabled && !mGameObject.mIsAsset && mGameObject.activeInHierarchy; } }
 	}
 
@@ -36,28 +31,14 @@ namespace UnityEngine
 		}
 	}
 
-	public class Rigidbody2D : Component
-	{
-		public bool isKinematic;
-		public Vector2 velocity;
-		public float gravityScale = 1f;
-	}
-
 	public struct RaycastHit2D
 	{
 		public Collider2D collider { get; internal set; }
-		public Vector2 point { get; internal set; }
-		public Vector2 normal { get; internal set; }
-		public float distance { get; internal set; }
-		public float fraction { get; internal set; }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
 	}
 
 	public static class Physics2D
 	{
 		public const int DefaultRaycastLayers = ~(1 << 2);
-		public const int AllLayers = ~0;
 
 		static HashSet<(Collider2D, Collider2D)> sTouching = new HashSet<(Collider2D, Collider2D)>();
 
@@ -73,29 +54,23 @@ namespace UnityEngine
 				if (!c.Live || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
 				Bounds b = c.bounds;
 				float tMin = 0f, tMax = distance;
-				Vector2 n = -d;
-				if (!Slab(origin.x, d.x, b.min.x, b.max.x, ref tMin, ref tMax, ref n, Vector2.right)) continue;
-				if (!Slab(origin.y, d.y, b.min.y, b.max.y, ref tMin, ref tMax, ref n, Vector2.up)) continue;
+				if (!Slab(origin.x, d.x, b.min.x, b.max.x, ref tMin, ref tMax)) continue;
+				if (!Slab(origin.y, d.y, b.min.y, b.max.y, ref tMin, ref tMax)) continue;
 				if (tMin < best)
 				{
 					best = tMin;
 					hit.collider = c;
-					hit.point = origin + d * tMin;
-					hit.normal = n;
-					hit.distance = tMin;
-					hit.fraction = float.IsInfinity(distance) ? 0f : tMin / distance;
 				}
 			}
 			return hit;
 		}
 
-		static bool Slab(float o, float d, float min, float max, ref float tMin, ref float tMax, ref Vector2 normal, Vector2 axis)
+		static bool Slab(float o, float d, float min, float max, ref float tMin, ref float tMax)
 		{
 			if (Math.Abs(d) < 1e-9f) return o >= min && o <= max;
 			float t1 = (min - o) / d, t2 = (max - o) / d;
-			Vector2 n1 = -axis;
-			if (t1 > t2) { float s = t1; t1 = t2; t2 = s; n1 = axis; }
-			if (t1 > tMin) { tMin = t1; normal = n1; }
+			if (t1 > t2) { float s = t1; t1 = t2; t2 = s; }
+			if (t1 > tMin) tMin = t1;
 			if (t2 < tMax) tMax = t2;
 			return tMin <= tMax;
 		}
@@ -146,9 +121,6 @@ namespace UnityEngine
 
 	public class Collider : Component
 	{
-		public bool enabled = true;
-		public bool isTrigger;
-		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 		/// <summary>No 3D physics exists: never hits.</summary>
 		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = new RaycastHit(); return false; }
 	}
@@ -156,10 +128,6 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Vector3 point { get; internal set; }
-		public Vector3 normal { get; internal set; }
-		public float distance { get; internal set; }
-		public Collider collider { get; internal set; }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
 	}
 
 	/// <summary>No 3D colliders exist in the game: every ray misses.</summary>

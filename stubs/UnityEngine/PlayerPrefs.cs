@@ -36,12 +36,9 @@ namespace UnityEngine
 		}
 
 		public static int GetInt(string key, int defaultValue = 0) { int v; return Data.Ints.TryGetValue(key, out v) ? v : defaultValue; }
-		public static float GetFloat(string key, float defaultValue = 0f) { float v; return Data.Floats.TryGetValue(key, out v) ? v : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") { string v; return Data.Strings.TryGetValue(key, out v) ? v : defaultValue; }
 		public static void SetInt(string key, int value) { DeleteKey(key); Data.Ints[key] = value; }
-		public static void SetFloat(string key, float value) { DeleteKey(key); Data.Floats[key] = value; }
 		public static void SetString(string key, string value) { DeleteKey(key); Data.Strings[key] = value ?? ""; }
-		public static bool HasKey(string key) { return Data.Ints.ContainsKey(key) || Data.Floats.ContainsKey(key) || Data.Strings.ContainsKey(key); }
 		public static void DeleteKey(string key) { Data.Ints.Remove(key); Data.Floats.Remove(key); Data.Strings.Remove(key); }
 		public static void DeleteAll() { sStore = new Store(); }
 

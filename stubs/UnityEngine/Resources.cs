@@ -11,7 +11,6 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		byte[] mBytes;
-		public TextAsset() : this("") { }
 		public TextAsset(string text) { mBytes = Encoding.UTF8.GetBytes(text ?? ""); }
 		internal TextAsset(byte[] bytes, string name) { mBytes = bytes; this.name = name; }
 
@@ -23,7 +22,6 @@ namespace UnityEngine
 				return Encoding.UTF8.GetString(mBytes, skip, mBytes.Length - skip);
 			}
 		}
-		public byte[] bytes { get { return mBytes; } }
 		public override string ToString() { return text; }
 	}
 
@@ -59,7 +57,6 @@ namespace UnityEngine
 		}
 
 		/// <summary>Objects of the type in the scene, active or not (assets left out).</summary>
-		public static Object[] FindObjectsOfTypeAll(Type type) { return World.Find(type, true); }
 		public static T[] FindObjectsOfTypeAll<T>() where T : Object { return (T[])World.Find(typeof(T), true); }
 
 		internal static void Clear() { sTexts.Clear(); }
@@ -68,14 +65,10 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-	public enum LoadSceneMode { Single = 0, Additive = 1 }
+	public enum LoadSceneMode { Single = 0 }
 
 	public struct Scene
 	{
-		readonly string mName;
-		internal Scene(string name) { mName = name; }
-		public string name { get { return mName; } }
-		public bool isLoaded { get { return mName != null; } }
 	}
 
 	public static class SceneManager

@@ -16,9 +16,7 @@ namespace UnityEngine
 		internal Transform() { }
 
 		public Vector3 localPosition { get { return mLocalPosition; } set { mLocalPosition = value; } }
-		public Quaternion localRotation { get { return mLocalRotation; } set { mLocalRotation = value; } }
 		public Vector3 localScale { get { return mLocalScale; } set { mLocalScale = value; } }
-		public Vector3 localEulerAngles { get { return mLocalRotation.eulerAngles; } set { mLocalRotation = Quaternion.Euler(value); } }
 
 		public Vector3 position
 		{
@@ -34,8 +32,6 @@ namespace UnityEngine
 		public Vector3 lossyScale { get { return HasParent ? Vector3.Scale(mParent.lossyScale, mLocalScale) : mLocalScale; } }
 
 		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
 		bool HasParent { get { return !ReferenceEquals(mParent, null); } }
 
@@ -49,8 +45,6 @@ namespace UnityEngine
 			Vector3 local = HasParent ? mParent.InverseTransformPoint(p) : p;
 			return Unscale(Quaternion.Inverse(mLocalRotation) * (local - mLocalPosition), mLocalScale);
 		}
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
 		static Vector3 Unscale(Vector3 v, Vector3 s)
 		{
@@ -58,7 +52,6 @@ namespace UnityEngine
 		}
 
 		public Transform parent { get { return mParent; } set { SetParent(value, true); } }
-		public void SetParent(Transform p) { SetParent(p, true); }
 		/// <summary>Keeps the world position, rotation and scale when worldPositionStays; a change of active state runs the life cycle.</summary>
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
@@ -79,24 +72,6 @@ namespace UnityEngine
 				mLocalScale = HasParent ? Unscale(ws, p.lossyScale) : ws;
 			}
 			if (wasActive != mGameObject.activeInHierarchy) World.RefreshTree(mGameObject);
-		}
-
-		public Transform root { get { Transform t = this; while (!ReferenceEquals(t.mParent, null)) t = t.mParent; return t; } }
-		public int childCount { get { return mChildren.Count; } }
-		public Transform GetChild(int index) { return mChildren[index]; }
-		public int GetSiblingIndex() { return HasParent ? mParent.mChildren.IndexOf(this) : 0; }
-		public void SetSiblingIndex(int index)
-		{
-			if (!HasParent) return;
-			mParent.mChildren.Remove(this);
-			mParent.mChildren.Insert(Math.Max(0, Math.Min(index, mParent.mChildren.Count)), this);
-		}
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-		public bool IsChildOf(Transform p)
-		{
-			for (Transform t = this; !ReferenceEquals(t, null); t = t.mParent) if (ReferenceEquals(t, p)) return true;
-			return false;
 		}
 
 		/// <summary>A child by name, or by path "A/B" below this transform; inactive children included.</summary>

@@ -160,7 +160,7 @@ namespace UnityEngine
 			finally { BuildDepth--; }
 			if (Deferring) return;
 			RefreshAll();
-			SceneManager.RaiseSceneLoaded(new Scene(name));
+			SceneManager.RaiseSceneLoaded(new Scene());
 		}
 
 		internal static GameObject BuildPrefab(Func<GameObject> build)

@@ -1,4 +1,4 @@
-// Stand-in for Vectrosity, the line drawing package: plain. Lines keep their points, colour and
+// Stand-in for Vectrosity, the line drawing package: plain. Lines keep their points and
 // width on an object with a renderer; nothing is drawn.
 using UnityEngine;
 
@@ -8,20 +8,14 @@ namespace Vectrosity
 
 	public class VectorLine
 	{
-		public string name;
 		public Vector3[] points3;
-		public Color color;
 		public float lineWidth;
-		public LineType lineType;
 		public GameObject vectorObject;
 
-		public VectorLine(string name, Vector3[] points, Color color, Material material, float width, LineType lineType = LineType.Discrete)
+		public VectorLine(string name, Vector3[] points, Color color, Material material, float width, LineType lineType)
 		{
-			this.name = name;
 			points3 = points;
-			this.color = color;
 			lineWidth = width;
-			this.lineType = lineType;
 			vectorObject = new GameObject(name);
 			vectorObject.AddComponent<MeshRenderer>();
 		}
@@ -82,12 +76,9 @@ namespace Vectrosity
 
 	public class VectorPoints : VectorLine
 	{
-		public Color[] colors;
-
 		public VectorPoints(string name, Vector3[] points, Color[] colors, Material material, float width)
-			: base(name, points, colors != null && colors.Length > 0 ? colors[0] : Color.white, material, width, LineType.Points)
+			: base(name, points, Color.white, material, width, LineType.Points)
 		{
-			this.colors = colors;
 		}
 	}
 }

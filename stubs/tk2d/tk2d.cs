@@ -11,12 +11,11 @@ public class tk2dSpriteCollection : MonoBehaviour
 {
 }
 
-public class tk2dBaseSprite : MonoBehaviour
+public class tk2dSprite : MonoBehaviour
 {
 	/// <summary>Sprite names by id. There is no art, so every name asked for gets the next id.</summary>
 	static readonly List<string> sSpriteNames = new List<string>();
 
-	public Color color = Color.white;
 	public Vector3 scale = Vector3.one;
 	public int spriteId;
 	/// <summary>Size of the sprite at scale one, in world units (there is no art to measure).</summary>
@@ -56,12 +55,8 @@ public class tk2dBaseSprite : MonoBehaviour
 	}
 }
 
-public class tk2dSprite : tk2dBaseSprite
-{
-}
-
 /// <summary>A sprite showing only the part of it inside ClipRect (0..1 of its size on each axis).</summary>
-public class tk2dClippedSprite : tk2dBaseSprite
+public class tk2dClippedSprite : MonoBehaviour
 {
 	public Rect ClipRect = new Rect(0, 0, 1, 1);
 }
@@ -112,45 +107,29 @@ public class tk2dTextMesh : MonoBehaviour
 }
 
 /// <summary>
-/// A touchable item. A click raises OnDown, OnUp and OnClick (and their UIItem forms) and sends the
-/// down/up/click method names to sendMessageTarget, passing the item.
+/// A touchable item. A click raises OnDown and sends the click method name to sendMessageTarget,
+/// passing the item.
 /// </summary>
 public class tk2dUIItem : MonoBehaviour
 {
 	public GameObject sendMessageTarget;
-	public string SendMessageOnDownMethodName = string.Empty;
-	public string SendMessageOnUpMethodName = string.Empty;
 	public string SendMessageOnClickMethodName = string.Empty;
 
 	public event Action OnDown;
-	public event Action OnUp;
-	public event Action OnClick;
-	public event Action<tk2dUIItem> OnDownUIItem;
-	public event Action<tk2dUIItem> OnUpUIItem;
-	public event Action<tk2dUIItem> OnClickUIItem;
 
 	/// <summary>
-	/// Host hook (there is no touch screen): taps the item, down then up then click, when the item
+	/// Host hook (there is no touch screen): taps the item, down then click, when the item
 	/// is enabled and its object active. Answers whether it was tapped.
 	/// </summary>
 	public bool SimulateClick()
 	{
 		if (!enabled || !gameObject.activeInHierarchy)
 			return false;
-		Raise(OnDown, OnDownUIItem, SendMessageOnDownMethodName);
-		Raise(OnUp, OnUpUIItem, SendMessageOnUpMethodName);
-		Raise(OnClick, OnClickUIItem, SendMessageOnClickMethodName);
+		if (OnDown != null)
+			OnDown();
+		if (sendMessageTarget != null && !string.IsNullOrEmpty(SendMessageOnClickMethodName))
+			sendMessageTarget.SendMessage(SendMessageOnClickMethodName, this, SendMessageOptions.DontRequireReceiver);
 		return true;
-	}
-
-	void Raise(Action plain, Action<tk2dUIItem> withItem, string methodName)
-	{
-		if (plain != null)
-			plain();
-		if (withItem != null)
-			withItem(this);
-		if (sendMessageTarget != null && !string.IsNullOrEmpty(methodName))
-			sendMessageTarget.SendMessage(methodName, this, SendMessageOptions.DontRequireReceiver);
 	}
 }
 
@@ -186,13 +165,7 @@ public class tk2dUILayoutContainer : tk2dUILayout
 			each.layout.transform.localPosition = p;
 			x += each.layout.bMax.x - each.layout.bMin.x;
 		}
-		bMin = new Vector3(0, bMin.y, bMin.z);
-		bMax = new Vector3(x, bMax.y, bMax.z);
 	}
-}
-
-public class tk2dUILayoutContainerSizer : tk2dUILayoutContainer
-{
 }
 
 /// <summary>
@@ -226,7 +199,7 @@ public class tk2dUIScrollableArea : MonoBehaviour
 				}
 				mContainer = contentContainer.GetComponent<tk2dUILayoutContainer>();
 				if (mContainer == null)
-					mContainer = contentContainer.AddComponent<tk2dUILayoutContainerSizer>();
+					mContainer = contentContainer.AddComponent<tk2dUILayoutContainer>();
 			}
 			return mContainer;
 		}

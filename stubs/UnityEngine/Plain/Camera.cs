@@ -3,7 +3,7 @@
 // default, as for this 2D game; perspective from fieldOfView when orthographic is false).
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
+	public enum CameraClearFlags { Skybox = 1, SolidColor = 2 }
 
 	public class Camera : Behaviour
 	{
@@ -33,8 +33,6 @@ namespace UnityEngine
 		public Color backgroundColor { get; set; } = Color.black;
 		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
 		public RenderTexture targetTexture { get; set; }
-		/// <summary>How many times Render/RenderWithShader was called (nothing is drawn).</summary>
-		public int RenderCount { get; private set; }
 
 		public int pixelWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
 		public int pixelHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
@@ -44,8 +42,6 @@ namespace UnityEngine
 			get { return mAspect > 0f ? mAspect : pixelWidth / (float)pixelHeight; }
 			set { mAspect = value; }
 		}
-
-		public void ResetAspect() { mAspect = -1f; }
 
 		// Half the view's height at distance z from the camera.
 		private float HalfHeight(float z)
@@ -63,24 +59,9 @@ namespace UnityEngine
 				+ rot * Vector3.forward * v.z;
 		}
 
-		public Vector3 WorldToViewportPoint(Vector3 p)
-		{
-			Quaternion rot = transform.rotation;
-			Vector3 d = p - transform.position;
-			float z = Vector3.Dot(d, rot * Vector3.forward);
-			float h = HalfHeight(z);
-			return new Vector3(Vector3.Dot(d, rot * Vector3.right) / (2f * h * aspect) + 0.5f, Vector3.Dot(d, rot * Vector3.up) / (2f * h) + 0.5f, z);
-		}
-
 		public Vector3 ScreenToWorldPoint(Vector3 s)
 		{
 			return ViewportToWorldPoint(new Vector3(s.x / pixelWidth, s.y / pixelHeight, s.z));
-		}
-
-		public Vector3 WorldToScreenPoint(Vector3 p)
-		{
-			Vector3 v = WorldToViewportPoint(p);
-			return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
 		}
 
 		public Ray ScreenPointToRay(Vector3 s)
@@ -108,8 +89,8 @@ namespace UnityEngine
 			transform.rotation = other.transform.rotation;
 		}
 
-		public void Render() { RenderCount++; }
+		public void Render() { }
 
-		public void RenderWithShader(Shader shader, string replacementTag) { RenderCount++; }
+		public void RenderWithShader(Shader shader, string replacementTag) { }
 	}
 }

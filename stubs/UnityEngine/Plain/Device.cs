@@ -8,7 +8,6 @@ namespace UnityEngine
 	{
 		public static int width { get { return 1080; } }
 		public static int height { get { return 1920; } }
-		public static float dpi { get { return 480f; } }
 	}
 
 	public static class Handheld
@@ -16,9 +15,9 @@ namespace UnityEngine
 		public static void Vibrate() { Console.WriteLine("[Handheld] Vibrate"); }
 	}
 
-	public enum DeviceType { Unknown = 0, Handheld = 1, Console = 2, Desktop = 3 }
+	public enum DeviceType { Handheld = 1 }
 
-	public enum NPOTSupport { None = 0, Restricted = 1, Full = 2 }
+	public enum NPOTSupport { Full = 2 }
 
 	public static class SystemInfo
 	{

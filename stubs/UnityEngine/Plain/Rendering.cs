@@ -56,8 +56,6 @@ namespace UnityEngine
 
 	public class MeshRenderer : Renderer { }
 
-	public class ParticleSystemRenderer : Renderer { }
-
 	public class SpriteRenderer : Renderer
 	{
 		public Color color { get; set; } = Color.white;
@@ -86,7 +84,6 @@ namespace UnityEngine
 		public Vector2 mainTextureOffset { get; set; }
 
 		public void SetFloat(string name, float value) { mFloats[name] = value; }
-		public float GetFloat(string name) { float v; return mFloats.TryGetValue(name, out v) ? v : 0f; }
 	}
 
 	public class Shader : Object
@@ -95,15 +92,13 @@ namespace UnityEngine
 		/// <summary>Global textures set by SetGlobalTexture, by property name.</summary>
 		public static readonly Dictionary<string, Texture> GlobalTextures = new Dictionary<string, Texture>();
 
-		private Shader(string shaderName) { ShaderName = shaderName; }
-
-		public string ShaderName { get; private set; }
+		private Shader() { }
 
 		/// <summary>Every shader name is known: the same name gives the same Shader.</summary>
 		public static Shader Find(string name)
 		{
 			Shader shader;
-			if (!sShaders.TryGetValue(name, out shader)) sShaders[name] = shader = new Shader(name);
+			if (!sShaders.TryGetValue(name, out shader)) sShaders[name] = shader = new Shader();
 			return shader;
 		}
 
@@ -116,7 +111,7 @@ namespace UnityEngine
 		public virtual int height { get; set; }
 	}
 
-	public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Default = 7 }
+	public enum RenderTextureFormat { ARGB32 = 0 }
 
 	public class RenderTexture : Texture
 	{
@@ -124,11 +119,6 @@ namespace UnityEngine
 		{
 			this.width = width;
 			this.height = height;
-			this.depth = depth;
-			this.format = format;
 		}
-
-		public int depth { get; set; }
-		public RenderTextureFormat format { get; set; }
 	}
 }

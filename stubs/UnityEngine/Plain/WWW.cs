@@ -13,8 +13,6 @@ namespace UnityEngine
 		private readonly List<KeyValuePair<string, string>> mFields = new List<KeyValuePair<string, string>>();
 		private readonly List<Tuple<string, byte[], string, string>> mFiles = new List<Tuple<string, byte[], string, string>>();
 
-		public void AddField(string fieldName, string value) { mFields.Add(new KeyValuePair<string, string>(fieldName, value)); }
-
 		public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null)
 		{
 			mFiles.Add(Tuple.Create(fieldName, contents, fileName ?? "file.dat", mimeType ?? "application/octet-stream"));

@@ -24,10 +24,10 @@ namespace UnityEngine.Purchasing
 		}
 	}
 
-	public enum ProductType { Consumable, NonConsumable, Subscription }
-	public enum PurchaseProcessingResult { Complete, Pending }
-	public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
-	public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
+	public enum ProductType { NonConsumable }
+	public enum PurchaseProcessingResult { Complete }
+	public enum InitializationFailureReason { }
+	public enum PurchaseFailureReason { ProductUnavailable, UserCancelled, PaymentDeclined }
 
 	public static class GooglePlay { public const string Name = "GooglePlay"; }
 	public static class AppleAppStore { public const string Name = "AppleAppStore"; }
@@ -75,8 +75,6 @@ namespace UnityEngine.Purchasing
 
 		public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest) { return new ConfigurationBuilder(); }
 
-		public ConfigurationBuilder AddProduct(string id, ProductType type) { return AddProduct(id, type, null); }
-
 		/// <summary>The stand-in is the Google Play store (an Android build): its id is used when given.</summary>
 		public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
 		{
@@ -105,10 +103,6 @@ namespace UnityEngine.Purchasing
 
 		public ProductDefinition definition { get; private set; }
 		public ProductMetadata metadata { get; private set; }
-		public bool availableToPurchase { get { return true; } }
-		public bool hasReceipt { get { return receipt != null; } }
-		public string receipt { get; internal set; }
-		public string transactionID { get; internal set; }
 	}
 
 	public class ProductCollection
@@ -117,7 +111,6 @@ namespace UnityEngine.Purchasing
 
 		public Product[] all { get; private set; }
 		public Product WithID(string id) { return all.FirstOrDefault(p => p.definition.id == id); }
-		public Product WithStoreSpecificID(string id) { return all.FirstOrDefault(p => p.definition.storeSpecificId == id); }
 	}
 
 	public class PurchaseEventArgs
@@ -137,26 +130,11 @@ namespace UnityEngine.Purchasing
 	public interface IStoreController
 	{
 		ProductCollection products { get; }
-		void InitiatePurchase(Product product);
 		void InitiatePurchase(string productId);
-		void ConfirmPendingPurchase(Product product);
 	}
-
-	public interface IStoreExtension { }
 
 	public interface IExtensionProvider
 	{
-		T GetExtension<T>() where T : IStoreExtension;
-	}
-
-	public interface IAppleExtensions : IStoreExtension
-	{
-		void RestoreTransactions(Action<bool> callback);
-	}
-
-	public interface IGooglePlayStoreExtensions : IStoreExtension
-	{
-		void RestoreTransactions(Action<bool> callback);
 	}
 
 	public static class UnityPurchasing
@@ -170,7 +148,7 @@ namespace UnityEngine.Purchasing
 		}
 	}
 
-	internal class StandInController : IStoreController, IExtensionProvider, IAppleExtensions, IGooglePlayStoreExtensions
+	internal class StandInController : IStoreController, IExtensionProvider
 	{
 		private readonly IStoreListener mListener;
 
@@ -206,17 +184,6 @@ namespace UnityEngine.Purchasing
 			Deliver(product);
 		}
 
-		public void ConfirmPendingPurchase(Product product) { }
-
-		public T GetExtension<T>() where T : IStoreExtension { return (T)(object)this; }
-
-		/// <summary>As the store does on a restore: hands each owned product to ProcessPurchase, then answers true.</summary>
-		public void RestoreTransactions(Action<bool> callback)
-		{
-			HandOwnedProducts();
-			if (callback != null) callback(true);
-		}
-
 		internal void HandOwnedProducts()
 		{
 			foreach (Product product in products.all)
@@ -227,8 +194,6 @@ namespace UnityEngine.Purchasing
 
 		private void Deliver(Product product)
 		{
-			product.transactionID = "standin-" + product.definition.id;
-			product.receipt = "{\"Store\":\"GooglePlay\",\"TransactionID\":\"" + product.transactionID + "\"}";
 			mListener.ProcessPurchase(new PurchaseEventArgs(product));
 		}
 	}

@@ -24,7 +24,6 @@ namespace UnityEngine.SocialPlatforms
 	{
 		string id { get; set; }
 		double percentCompleted { get; set; }
-		bool completed { get; }
 	}
 
 	/// <summary>The members the game's code reaches through UnityEngine.Social.</summary>
@@ -57,7 +56,6 @@ namespace UnityEngine.SocialPlatforms
 	{
 		public string id { get; set; }
 		public double percentCompleted { get; set; }
-		public bool completed { get { return percentCompleted >= 100.0; } }
 	}
 
 	/// <summary>The default Social.Active: answers at once from what Social kept.</summary>
@@ -126,13 +124,5 @@ namespace UnityEngine
 		public static void ShowLeaderboardUI() { Active.ShowLeaderboardUI(); }
 
 		public static void ShowAchievementsUI() { Active.ShowAchievementsUI(); }
-
-		/// <summary>For tests: forgets what was reported and goes back to the plain platform.</summary>
-		public static void Reset()
-		{
-			ReportedScores.Clear();
-			ReportedProgress.Clear();
-			Active = new PlainSocialPlatform();
-		}
 	}
 }

@@ -6,26 +6,25 @@ using UnityEngine;
 namespace Cydalor.Core.Utility
 {
 	/// <summary>
-	/// A move or scale of one GameObject over Duration seconds of game time, shaped by Easing.Ease.
+	/// A move of one GameObject over Duration seconds of game time, shaped by Easing.Ease.
 	/// Serializable, so menus hold one set up in their fields and play it on any object.
 	/// </summary>
 	[Serializable]
 	public class Tween
 	{
-		public enum TweenProperty
+		internal enum TweenProperty
 		{
 			Position,
 			LocalPosition,
-			LocalScale,
 		}
 
-		public TweenProperty Property = TweenProperty.LocalPosition;
+		[SerializeField] private TweenProperty mProperty = TweenProperty.LocalPosition;
 		/// <summary>
-		/// The end value, or the change from the start value when IsRelative.
+		/// The end value, or the change from the start value when mIsRelative.
 		/// </summary>
-		public Vector3 Value = Vector3.zero;
-		public bool IsRelative = true;
-		public EaseType Ease = EaseType.Linear;
+		[SerializeField] private Vector3 mValue = Vector3.zero;
+		[SerializeField] private bool mIsRelative = true;
+		[SerializeField] private EaseType mEase = EaseType.Linear;
 		public float Duration = 0f;
 
 		public Tween Copy()
@@ -36,45 +35,32 @@ namespace Cydalor.Core.Utility
 		public TweenHandle Play(GameObject gameObject)
 		{
 			Transform t = gameObject.transform;
-			Vector3 start = Read(t);
-			Vector3 end = IsRelative ? start + Value : Value;
-			return TweenDriver.Run(new TweenHandle(t, Property, start, end, Duration, Ease));
+			Vector3 start = mProperty == TweenProperty.Position ? t.position : t.localPosition;
+			Vector3 end = mIsRelative ? start + mValue : mValue;
+			return TweenDriver.Run(new TweenHandle(t, mProperty, start, end, Duration, mEase));
 		}
 
 		public static TweenHandle MoveTo(GameObject gameObject, Vector3 position, float duration, EaseType easeType, bool isLocal = false)
 		{
-			Tween tween = new Tween { Property = isLocal ? TweenProperty.LocalPosition : TweenProperty.Position, Value = position, IsRelative = false, Ease = easeType, Duration = duration };
+			Tween tween = new Tween { mProperty = isLocal ? TweenProperty.LocalPosition : TweenProperty.Position, mValue = position, mIsRelative = false, mEase = easeType, Duration = duration };
 			return tween.Play(gameObject);
 		}
 
 		public static TweenHandle MoveBy(GameObject gameObject, Vector3 delta, float duration, EaseType easeType, bool isLocal = false)
 		{
-			Tween tween = new Tween { Property = isLocal ? TweenProperty.LocalPosition : TweenProperty.Position, Value = delta, IsRelative = true, Ease = easeType, Duration = duration };
+			Tween tween = new Tween { mProperty = isLocal ? TweenProperty.LocalPosition : TweenProperty.Position, mValue = delta, mIsRelative = true, mEase = easeType, Duration = duration };
 			return tween.Play(gameObject);
-		}
-
-		internal Vector3 Read(Transform t)
-		{
-			return Read(t, Property);
-		}
-
-		internal static Vector3 Read(Transform t, TweenProperty property)
-		{
-			switch (property)
-			{
-				case TweenProperty.Position: return t.position;
-				case TweenProperty.LocalScale: return t.localScale;
-				default: return t.localPosition;
-			}
 		}
 
 		internal static void Write(Transform t, TweenProperty property, Vector3 value)
 		{
-			switch (property)
+			if (property == TweenProperty.Position)
 			{
-				case TweenProperty.Position: t.position = value; break;
-				case TweenProperty.LocalScale: t.localScale = value; break;
-				default: t.localPosition = value; break;
+				t.position = value;
+			}
+			else
+			{
+				t.localPosition = value;
 			}
 		}
 	}
@@ -106,7 +92,7 @@ namespace Cydalor.Core.Utility
 			mEase = ease;
 		}
 
-		public bool IsDone { get { return mCompleted || mCancelled; } }
+		private bool IsDone { get { return mCompleted || mCancelled; } }
 
 		public TweenHandle OnComplete(Action onComplete)
 		{
