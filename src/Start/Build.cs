@@ -69,8 +69,6 @@ public static class Build
 	public static T MenuOn<T>(GameObject go) where T : UIMenu
 	{
 		var menu = go.AddComponent<T>();
-		// The engine's serializer gives strings an empty value; GameUIMenu reads CurrentState.
-		menu.CurrentState = string.Empty;
 		Menus.Add(menu);
 		return menu;
 	}
@@ -83,8 +81,6 @@ public static class Build
 		var transition = go.GetComponent<UITransition>();
 		if(transition == null)
 			transition = go.AddComponent<UITransition>();
-		if(transition.StateList == null)
-			transition.StateList = new UIStateList { States = new List<UIState>() };
 
 		transition.StateList.States.Add(new UIState {
 			StateName = stateName,
