@@ -183,6 +183,23 @@ public class JobsTests
 		Assert.Contains("best ever 3", output);
 		Assert.StartsWith("[GameUIMenu]", LookAfter(output, "clicked PlayScreenMenu/PlayGame"));
 	}
+
+	[Fact]
+	public void Job12_ASavedGameFromVersion1GetsTheLegacyBonus()
+	{
+		using var game = new GameRun(1);
+		System.IO.File.WriteAllText(System.IO.Path.Combine(game.DataPath, "PlayerPrefs.json"),
+			"{\"Ints\":{\"RequestedUserSignIn\":1},\"Floats\":{},\"Strings\":{}}");
+		Assert.StartsWith("[PlayScreenMenu]", LookAfter(game.Play("look", "quit"), "> look"));
+		string saved = game.Saved();
+		foreach(string player in new[] { "Miner", "Driller", "Cowboy", "Robot", "Santa" })
+			Assert.Contains("\"PlayerUnlocked_" + player + "\":\"True\"", saved);
+		foreach(string world in new[] { "Sand", "Snow", "Forest", "Beach", "Swamp" })
+			Assert.Contains("\"ThemeUnlocked_" + world + "\":\"True\"", saved);
+		Assert.DoesNotContain("ThemeUnlocked_Moon", saved);
+		Assert.Contains("\"LegacyPlayerBonus\": 1", saved);
+		Assert.Contains("\"LegacyThemeBonus\": 1", saved);
+	}
 }
 
 /// <summary>
