@@ -149,8 +149,12 @@ namespace CoreTests
 			m.Set("now.c", 3);
 			Assert.False(Reloaded().HasKey("now.a"));
 
+			m.ClearKey("now.b");
+			m.Save();
+			Assert.False(Reloaded().HasKey("now.b"));
+
 			m.ClearAll();
-			Assert.False(m.HasKey("now.b"));
+			Assert.False(m.HasKey("now.c"));
 			Assert.False(Reloaded().HasKey("now.c"));
 		}
 	}
@@ -198,6 +202,16 @@ namespace CoreTests
 			t2.Succeed();
 			Assert.Equal(TaskState.Failed, thrown.State);
 			Assert.IsType<InvalidOperationException>(thrown.Error);
+
+			Task t3 = new Task();
+			Task<int> valued = t3.Then(() => 1);
+			t3.Fail(err);
+			Assert.Same(err, valued.Error);
+
+			Task<int> t4 = new Task<int>();
+			Task<string> mapped = t4.Then(r => r > 0 ? throw new FormatException() : "none");
+			t4.Succeed(1);
+			Assert.IsType<FormatException>(mapped.Error);
 		}
 
 		[Fact]
@@ -212,6 +226,17 @@ namespace CoreTests
 
 			Task.FromResult().Finally(() => n++);
 			Assert.Equal(2, n);
+
+			Task succeeded = new Task();
+			succeeded.Finally(() => n++);
+			succeeded.Succeed();
+			Assert.Equal(3, n);
+
+			Task chainedFail = new Task();
+			chainedFail.Then(() => { });
+			chainedFail.Finally(() => n++);
+			chainedFail.Fail(new Exception("y"));
+			Assert.Equal(4, n);
 		}
 
 		[Fact]
@@ -312,6 +337,29 @@ namespace CoreTests
 	}
 
 	/// <summary>
+	/// Scheduler: a key names one handle, and a one-shot handle fires once.
+	/// </summary>
+	public class CoreSchedulerTests
+	{
+		[Fact]
+		public void AKeyedScheduleIsReplacedNotDoubledAndFiresOnce()
+		{
+			EngineHost.Reset();
+			Scheduler scheduler = new GameObject("scheduler").AddComponent<Scheduler>();
+			int fired = 0;
+			ScheduleSettings keyed = new ScheduleSettings { key = "k" };
+			ScheduleHandle first = scheduler.ScheduleAction(() => fired++, TimeSpan.FromHours(1), keyed);
+			Assert.Same(first, scheduler.ScheduleAction(() => fired++, TimeSpan.FromHours(1), keyed));
+
+			EngineHost.Step();
+			scheduler.ScheduleAction(() => fired++, TimeSpan.Zero, keyed);
+			EngineHost.Step();
+			EngineHost.Step();
+			Assert.Equal(1, fired);
+		}
+	}
+
+	/// <summary>
 	/// AdManager with a provider that answers at once; caller callbacks run in LateUpdate.
 	/// </summary>
 	public class CoreAdManagerTests
@@ -319,6 +367,8 @@ namespace CoreTests
 		class CoreTestAdProvider : AdProvider
 		{
 			public string LastToken;
+			public bool Available = true;
+			public override bool IsAvailable() { return Available; }
 			public override void Init() { initCompleteDelegate(this); }
 			public override void HandleAdPreloadRequest(string token, string adType, Dictionary<string, object> p) { adPreloadSucceededDelegate(token); }
 			public override void HandleAdRequest(string token, string adType, Dictionary<string, object> p) { LastToken = token; adDisplayedDelegate(token); }
@@ -370,14 +420,18 @@ namespace CoreTests
 		}
 
 		[Fact]
-		public void PreloadCompletesOnTheNextFrame()
+		public void PreloadCompletesOnTheNextFrameAndFailsOnAnUnavailableProvider()
 		{
 			InitWithProvider();
-			bool done = false;
+			bool done = false, failed = false;
 			mAds.PreloadAd(AdTypes.Interstitial, () => done = true, () => { });
 			Assert.False(done);
 			Frames(1);
 			Assert.True(done);
+
+			mProvider.Available = false;
+			mAds.PreloadAd(AdTypes.Interstitial, () => { }, () => failed = true);
+			Assert.True(failed);
 		}
 
 		[Fact]
@@ -399,16 +453,23 @@ namespace CoreTests
 		}
 
 		[Fact]
-		public void BootAdShownBeforeItLoadsIsReportedUnavailable()
+		public void AdsShownBeforeTheyLoadAreReportedUnavailable()
 		{
 			AppConfig.Initialize(new UnityEngine.TextAsset("{\"Ads\":{\"Providers\":{\"AdinCube\":{\"Android\":{\"KeyAdin\":\"k\",\"KeyAdMob\":\"m\",\"HouseAd\":\"h\"}}}}}"));
-			bool ok = false, unavailable = false;
+			// Ads that an earlier boot in this process left loaded are taken first.
+			if (AdinCube.Interstitial.IsReady())
+				AdinCube.Interstitial.Show();
+			if (AdinCube.Rewarded.IsReady())
+				AdinCube.Rewarded.Show();
+			bool ok = false;
+			int unavailable = 0;
 			mAds.RegisterAdProvider(new AdinCubeAdProvider(), "AdinCube");
 			mAds.Init(() => ok = true, () => { });
 			Assert.True(ok);
-			mAds.ShowAd(AdTypes.Boot, () => { }, (r, p) => { }, () => unavailable = true);
+			foreach (AdTypes type in new[] { AdTypes.Boot, AdTypes.Interstitial, AdTypes.RewardVideo })
+				mAds.ShowAd(type, () => { }, (r, p) => { }, () => unavailable++);
 			Frames(1);
-			Assert.True(unavailable);
+			Assert.Equal(3, unavailable);
 		}
 
 		[Fact]

@@ -64,6 +64,8 @@ namespace Cydalor.Core
 			// accumulates across repeats.
 			mLastFiredTime = DateTime.Now;
 			FireCount++;
+			// Only a Modify made by the action itself keeps the handle.
+			mModified = false;
 			TriggerAction();
 
 			// A handle modified from inside its own action is kept once, so the new schedule is

@@ -30,7 +30,9 @@ namespace Cydalor.Core
 			if(key == null)
 				return null;
 			
-			return mScheduleHandles.Find(delegate(ScheduleHandle x) { return x.Settings.key != null && x.Settings.key.Equals(key); });
+			// Handles scheduled this frame are still waiting in the deferred list.
+			Predicate<ScheduleHandle> hasKey = delegate(ScheduleHandle x) { return x.Settings.key != null && x.Settings.key.Equals(key); };
+			return mScheduleHandles.Find(hasKey) ?? mDeferredScheduleHandleInsertions.Find(hasKey);
 		}
 
 		public ScheduleHandle ScheduleAction(Action action, TimeSpan time)

@@ -251,11 +251,14 @@ namespace Cydalor.Core.Ads {
             }
 
             AdProvider provider = GetAdProvider(providerKey);
-            // This path returns without calling preloadFailed, so the caller hears nothing when
-            // the provider is unavailable.
+            // A registered provider that is unavailable fails the preload like a missing one.
             if (provider == null)
             {
                    Logger.Log("Cannot preload ad on provider " + providerKey + " because that provider is not registered.");
+                if (preloadFailed != null)
+                {
+                    preloadFailed();
+                }
                 return;
             }
 
@@ -480,6 +483,7 @@ namespace Cydalor.Core.Ads {
             // After two seconds without a reward, the close goes through, marking rewardReceived
             // so OnAdClosed does not defer again.
             yield return new WaitForSeconds(2.0f);
+            deferredCloseEvent = null;
             rewardReceived = true;
             OnAdClosed(requestToken,adRewarded,rewardParams);
         }
@@ -496,11 +500,15 @@ namespace Cydalor.Core.Ads {
                         adRequest.adRewardReceived(rewardParams);
                     });
                 }
-                // Only a reward arriving during the deferral wait forces the close, using
-                // adRewarded true and the reward's own parameters.
+                // A reward before the close lets that close go through at once. Only a reward
+                // arriving during the deferral wait forces the close, using adRewarded true and the
+                // reward's own parameters.
+                if (isReward) {
+                    rewardReceived = true;
+                }
                 if (isReward && deferredCloseEvent != null) {
                     StopCoroutine(deferredCloseEvent);
-                    rewardReceived = true;
+                    deferredCloseEvent = null;
                     OnAdClosed(requestToken,true,rewardParams);
                 }
             }
@@ -555,7 +563,8 @@ namespace Cydalor.Core.Ads {
 
         private AdRequest GetAdRequest(string requestToken)
         {
-            if (!mAdRequests.ContainsKey(requestToken))
+            // A provider may call back before any request has set its token.
+            if (requestToken == null || !mAdRequests.ContainsKey(requestToken))
             {
                 Logger.Err(String.Format("No ad request in progress for request token: {0}", requestToken));
                 return null;
@@ -574,7 +583,7 @@ namespace Cydalor.Core.Ads {
 
         private AdPreloadRequest GetAdPreloadRequest(string preloadRequestToken)
         {
-            if (!mAdPreloadRequests.ContainsKey(preloadRequestToken))
+            if (preloadRequestToken == null || !mAdPreloadRequests.ContainsKey(preloadRequestToken))
             {
                 Logger.Err(String.Format("No ad preload request in progress for preload request token: {0}", preloadRequestToken));
                 return null;

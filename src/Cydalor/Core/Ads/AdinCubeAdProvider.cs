@@ -286,6 +286,11 @@ namespace Cydalor.Core.Ads
 					break;
 				case adInterstitial:
 					UnityEngine.Debug.LogFormat("Current interstitial token is: {0}", tokenInterstitial);
+					if (!AdinCube.Interstitial.IsReady())
+					{
+						adUnavailableDelegate(requestToken);
+						break;
+					}
 					// The token and params are replaced before Show, so the shown and hidden
 					// events report this request.
 					tokenInterstitial = requestToken;
@@ -295,6 +300,11 @@ namespace Cydalor.Core.Ads
 				case adContinue:
 				case adReward:
 					UnityEngine.Debug.LogFormat("Current continue token is: {0}", tokenReward);
+					if (!AdinCube.Rewarded.IsReady())
+					{
+						adUnavailableDelegate(requestToken);
+						break;
+					}
 					tokenReward = requestToken;
 					currentParams = adRequestParams;
 					hasReward = false;

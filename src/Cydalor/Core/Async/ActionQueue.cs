@@ -22,7 +22,8 @@ namespace Cydalor.Core.Async
 
 		/// <summary>
 		/// The Count check is made without the lock. Actions run outside the lock so they can queue
-		/// more actions, and those run on the next Flush.
+		/// more actions, and those run on the next Flush. An action that throws is logged and the
+		/// rest still run.
 		/// </summary>
 		public void Flush () 
 		{
@@ -39,7 +40,14 @@ namespace Cydalor.Core.Async
 				{
 					foreach (Action action in localQueue) 
 					{
-						action ();
+						try
+						{
+							action ();
+						}
+						catch (Exception e)
+						{
+							UnityEngine.Debug.LogException(e);
+						}
 					}
 				}
 			}

@@ -106,8 +106,7 @@ namespace Cydalor.Core.Async
 					}
 					finally 
 					{
-						// Finally continuations may run from several chained continuations, so the
-						// same finally action can run more than once.
+						// Several continuations may get here; each finally action still runs once.
 						RunFinallyContinuations();
 					}
 				});
@@ -126,6 +125,8 @@ namespace Cydalor.Core.Async
 			Task<T> newTask = new Task<T> ();
 			this.Then(() => {
 				newTask.Succeed(func());
+			}).OnFailed(delegate(Exception e) {
+				newTask.Fail(e);
 			});
 			return newTask;
 		}
@@ -291,6 +292,8 @@ namespace Cydalor.Core.Async
 			{
 				action();
 			}
+
+			RunFinallyContinuations();
 		}
 
 		public void Fail () 
@@ -471,9 +474,14 @@ namespace Cydalor.Core.Async
 			return aggregateTask;
 		}
 
-		private void RunFinallyContinuations () 
+		/// <summary>
+		/// Each finally action runs once: the list is emptied before they run.
+		/// </summary>
+		protected void RunFinallyContinuations () 
 		{
-			foreach (Action action in _finallyContinuations) 
+			List<Action> finallyActions = _finallyContinuations;
+			_finallyContinuations = new List<Action>();
+			foreach (Action action in finallyActions) 
 			{
 				action ();
 			}
@@ -555,6 +563,8 @@ namespace Cydalor.Core.Async
 			{
 				continuation();
 			}
+
+			RunFinallyContinuations();
 		}
 
 		public Task Then(Action<T> action) 
@@ -582,10 +592,11 @@ namespace Cydalor.Core.Async
 		{
 			Task<R> newTask = new Task<R> ();
 			base.Then(delegate {
-				// If func throws, newTask stays pending because the base Then catches the error on
-				// its own task.
+				// If func throws, the base Then fails its own task, and that failure is passed on.
 				R result = func(Result);
 				newTask.Succeed(result);
+			}).OnFailed(delegate(Exception e) {
+				newTask.Fail(e);
 			});
 			return newTask;
 		}

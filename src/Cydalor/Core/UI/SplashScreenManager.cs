@@ -37,8 +37,12 @@ namespace Cydalor.Core.UI
 			}
 		}
 
+		/// <summary>
+		/// Stops the splash runs, which belong to this manager, and each splash's progress bar.
+		/// </summary>
 		public void StopAll()
 		{
+			StopAllCoroutines();
 			foreach(SplashScreen splashScreen in splashScreens)
 			{
 				splashScreen.StopAllCoroutines();

@@ -66,7 +66,7 @@ namespace Cydalor.Core.UI
 		public override void Play(GameObject gameObject, UITransitionDirection dir)
 		{
 			if(tween != null && gameObject != null)
-				tween.Play(gameObject).OnComplete(() => {
+				mTweenHandles[gameObject.GetInstanceID()] = tween.Play(gameObject).OnComplete(() => {
 					// The completion handler removes this object's entry so a later Stop finds
 					// nothing to cancel.
 					mTweenHandles.Remove(gameObject.GetInstanceID());

@@ -36,7 +36,8 @@ namespace Cydalor.Core.UI
 				duration = defaultTime;
 			}
 			
-			// Earlier tweens are not killed, so overlapping fades can compete.
+			// An earlier fade still running is killed, so only this one sets the alpha.
+			sprite.DOKill();
 			sprite.DOFade(alpha, duration);
 		}
 	}

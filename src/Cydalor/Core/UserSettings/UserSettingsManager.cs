@@ -32,6 +32,9 @@ namespace Cydalor.Core.UserSettings {
 		//Any changed settings that have not yet been saved.
 		private Dictionary<string, Dictionary<string, string>> _unsavedSettings = new Dictionary <string,Dictionary<string, string>>();
 
+		//Stores with a cleared key that has not yet been saved.
+		private HashSet<string> _storesWithClearedKeys = new HashSet<string>();
+
 		public void UserSettingsInit (UserSettingsConfig config) {
 			_config = config;
 			_defaultSettingConfig = new SettingConfig {
@@ -121,7 +124,7 @@ namespace Cydalor.Core.UserSettings {
 
 			if (_unsavedSettings.ContainsKey(store)) {
 				Dictionary<string, string> storeSettingsDirty = _unsavedSettings[store];
-				if (storeSettingsDirty.Count > 0){
+				if (storeSettingsDirty.Count > 0 || _storesWithClearedKeys.Remove(store)){
 					IUserSettingsDriver driver = _drivers[store];
 					storeTask = driver.Store(storeSettingsDirty);
 					// Clearing right after Store hands over the dictionary relies on the driver
@@ -142,6 +145,7 @@ namespace Cydalor.Core.UserSettings {
 			foreach (KeyValuePair<string, IUserSettingsDriver> pair in _drivers) {
 				pair.Value.ClearKey(key);
 				_unsavedSettings [pair.Key].Remove (key);
+				_storesWithClearedKeys.Add(pair.Key);
 			}
 		}
 
