@@ -119,6 +119,7 @@ public class DebugDraw : SingletonBehaviour<DebugDraw> {
         DebugDrawSphereElement element = DebugDrawSphereElement.Factory.Create();
         element.position = position;
         element.radius = radius;
+        element.color = color;
         element.thickness = thickness;
         AddDebugDrawElement(element, lifespan);
     }

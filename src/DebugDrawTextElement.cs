@@ -15,7 +15,8 @@ public class DebugDrawTextElement : DebugDrawElement {
     public override void OnGUI() {
         GUI.color = color;
 
-        GUIStyle style = GUI.skin.GetStyle("Label");
+        // A copy, so the shared Label style keeps its own size and alignment.
+        GUIStyle style = new GUIStyle(GUI.skin.GetStyle("Label"));
 
         style.fontSize = textSize;
         style.alignment = textAnchor;

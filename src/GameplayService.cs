@@ -440,7 +440,7 @@ public class GameplayService : Service<GameplayService> {
 
 			bool exitHeaven = false;
 			bool retryMenuClosed = false;
-			if (retryCount <= 0 && SingletonBehaviour<Ads.AdManager>.Main.IsPreloaded(Ads.AdTypes.RewardVideo)) {
+			if (retryCount <= 0 || !SingletonBehaviour<Ads.AdManager>.Main.IsPreloaded(Ads.AdTypes.RewardVideo)) {
 				//show NOPE menu
 				UI.UIManager.Main.GetMenu<HeavenRetryMenu>().ShowSorry(delegate {
 					exitHeaven = true;

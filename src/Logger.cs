@@ -16,6 +16,7 @@ public class Logger {
     /// Grows with every captured message for the whole session. GetLogData sends all of it.
     /// </summary>
     static private string logData = string.Empty;
+    static private readonly object logDataLock = new object();
     #endregion
 
     /// <summary>
@@ -78,10 +79,12 @@ public class Logger {
     /// </summary>
     static void HandleLog(string logString, string stackTrace, LogType type) {
         if (BuildConfig.ReportingEnabled) {
-            Logger.logData = Logger.logData + logString + "\n";
+            lock (logDataLock) {
+                Logger.logData = Logger.logData + logString + "\n";
 
-            if (type != LogType.Log) {
-                Logger.logData += stackTrace;
+                if (type != LogType.Log) {
+                    Logger.logData += stackTrace;
+                }
             }
         }
     }
@@ -103,7 +106,7 @@ public class Logger {
             form.AddBinaryData("report", logData, "reportData.txt");
 
             // Send it to the server
-            WWW w = new WWW("http://services.example:3000/SendReport", form);
+            WWW w = new WWW("https://services.example:3000/SendReport", form);
             // Suspends the coroutine until the request finishes, whether it succeeds or fails.
             yield return w;
 
@@ -117,6 +120,7 @@ public class Logger {
 
                 Platform.Main.ShowSystemMessage("Report Sent", "Successfully sent report.", "Ok");
             }
+            w.Dispose();
         } else {
             failureReason = "Report send failed because we could not retrieve the device logs.";
         }

@@ -102,6 +102,8 @@ public class OilCave : CoreBehaviour {
 			{
 				oilLevel = newOilLine;
 				SetOilCaveLevel(oilLevel);
+				// The cave keeps the drained level, so OilHeight and a later drink start from it.
+				defaultOilLevel = oilLevel;
 				break;
 			}
 			SetOilCaveLevel(oilLevel);
@@ -159,7 +161,7 @@ public class OilCave : CoreBehaviour {
 		{
 			// Fraction of the cave's height where the straw tip sits; 0 is the cave bottom, and it
 			// becomes the level the oil drains down to.
-			newOilLine = (coll.bounds.min.y - myCollider.bounds.min.y) / entireLength;
+			newOilLine = Mathf.Clamp01((coll.bounds.min.y - myCollider.bounds.min.y) / entireLength);
 			if (!strawInCave)
 			{
 				strawInCave = true;
@@ -189,6 +191,11 @@ public class OilCave : CoreBehaviour {
 	
 	void OnTriggerExit2D(Collider2D coll)
 	{
+        // A straw already counted out by passing the cave's bottom is not reported again.
+        if (!strawInCave)
+        {
+            return;
+        }
         strawInCave = false;
         CoreBehaviour root = coll.GetComponentInParent<CoreBehaviour>();
         if (root != null)
@@ -249,6 +256,14 @@ public class OilCaveMaskRender : MonoBehaviour
         oilMaskCamera.enabled = false;
         Shader.SetGlobalTexture("_OilMaskTex", screenSpaceOilMask);
 	}
+
+    void OnDestroy()
+    {
+        if (screenSpaceOilMask != null)
+        {
+            screenSpaceOilMask.Release();
+        }
+    }
 
     void OnPreRender()
     {

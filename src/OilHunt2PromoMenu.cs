@@ -58,7 +58,6 @@ public class OilHunt2PromoMenu : UIMenu
     public void ExecutePromo()
     {
         Debug.Log("Execute promo");
-        PlayerConfig.Set(KEY_INTERACTED, 1);
 
         // Fetch url
         Config config = AppConfig.Get<Config>(KEY_CONFIG_SEQUEL, null);
@@ -75,13 +74,14 @@ public class OilHunt2PromoMenu : UIMenu
         {
             return;
         }
-        string url = config.Get(platform, string.Empty);
+        string url = config != null ? config.Get(platform, string.Empty) : string.Empty;
         Debug.LogFormat("Execute promo: {0}", url);
 
         if (string.IsNullOrEmpty(url))
         {
             return;
         }
+        PlayerConfig.Set(KEY_INTERACTED, 1);
 
         UIManager.Main.HideMenu<OilHunt2PromoMenu>(() =>
            {

@@ -69,8 +69,9 @@ public class PagedScrollArea : CoreBehaviour
 			GetEventDispatcher().DispatchEvent<ScrollPageSelectedItemEvent>(new ScrollPageSelectedItemEvent() { item = coreBehavior.gameObject });
 		}
 
-		// Sends deselect once per rest period, on the first frame the area moves.
-		if(atRest && Mathf.Abs(scrollArea.SwipeCurrVelocity) > 0.001f)
+		// Sends deselect once per rest period, on the first frame the area moves faster than a
+		// snap allows, so a slow drift after the snap does not undo its select.
+		if(atRest && Mathf.Abs(scrollArea.SwipeCurrVelocity) > kMinVelocity)
 		{
 			atRest = false;
 			var item = Items[selectedIndex];

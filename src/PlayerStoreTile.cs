@@ -48,6 +48,13 @@ public class PlayerStoreTile : CoreBehaviour
 
     public void OnSelected()
     {
+        // A freeze still pending from a deselect just before would stop the selected character.
+        if (deselectCoroutine != null)
+        {
+            StopCoroutine(deselectCoroutine);
+            deselectCoroutine = null;
+        }
+
         AnimatedTimescale = 1f;
 
         if (playerGameObject != null)

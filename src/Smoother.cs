@@ -7,6 +7,8 @@ public class Smoother {
         set {
             _mNumTimesteps = value;
             _mValues = new Vector3[_mNumTimesteps];
+            currentIndex = 0;
+            ctr = 0;
         }
     }
 

@@ -36,8 +36,8 @@ public class SpawnPoint : CoreBehaviour {
     protected override void OnDestroy() {
         base.OnDestroy();
 
-        if (string.IsNullOrEmpty(id) == false) {
-            // Unregisters by id when the point is destroyed.
+        if (string.IsNullOrEmpty(id) == false && GetSpawnPoint(id) == this) {
+            // Unregisters by id when the registered point is destroyed; a duplicate leaves it.
             mSpawnPoints.Remove(id);
         }
     }

@@ -19,10 +19,9 @@ public class TutorialMenu : UIMenu
 	{
 		quitButton.enabled = false;
 
-		// This runs before showHelpText is reset, so a true value left from an earlier show still
-		// flashes RELEASE.
-		OnStoppedExpandingStraw();
+		// The flag is reset first, so a hold from an earlier show does not flash RELEASE.
 		showHelpText = false;
+		OnStoppedExpandingStraw();
 	}
 
 

@@ -153,6 +153,13 @@ public class GameplayTests : IDisposable
 		float drunk = (0.75f - line) * capacity;
 		Assert.InRange(total, drunk - 0.001f, drunk + Time.deltaTime * 0.3f * capacity + 0.001f);
 		Assert.True(frames > 1);
+
+		// A second drink, deeper, starts from the level the first one left.
+		float second = 0f;
+		cave.CalculateStrawInsertionDepth(box.min.y + 0.2f);
+		Run(cave, cave.DepleteOil(delta => second += delta));
+		drunk = (line - 0.2f / box.size.y) * capacity;
+		Assert.InRange(second, drunk - 0.001f, drunk + Time.deltaTime * 0.3f * capacity + 0.001f);
 	}
 
 	private static List<float> CheckpointXs()

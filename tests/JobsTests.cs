@@ -119,10 +119,12 @@ public class JobsTests
 		string output = game.Play(Script(FinishTutorial, new[] {
 			"hold 0.75", "look", "wait 3", "hold 0.4", "wait 6",
 			"hold 0.1", "wait 2", "look", "click HeavenRetry", "wait 2",   // a miss, a video, a retry
+			"hold 0.1", "wait 2", "click HeavenRetry", "wait 2",           // and once more
 			"hold 1.4", "wait 2", "look", "click CloseRewardMenuAndUseReward", "wait 6", "look", "quit" }));
 		Assert.Contains("portal: ", output);
 		Assert.Contains("[HeavenRetryMenu]", output);
 		Assert.Contains("rewarded video completed", output);
+		Assert.DoesNotContain("No ad request in progress", output);
 		Assert.Contains("PlayWith: Play with the", output);
 		string last = output.Substring(output.LastIndexOf("> look"));
 		Assert.DoesNotContain("in heaven", last);
@@ -135,7 +137,7 @@ public class JobsTests
 		using var game = new GameRun(8);
 		string output = game.Play("click OpenStore", "look", "swipe left", "look", "click ChooseItem", "popup Ok",
 			"swipe right", "click ChooseItem", "wait 2", "look", "quit");
-		Assert.Contains("list: tile 1 of", output);
+		Assert.Contains("list: tile 1 of 6 (swipe left|right), its character moves", output);
 		Assert.Contains("ChooseItem \"Use\"", output);
 		Assert.Contains("list: tile 2 of", output);
 		Assert.Contains("Purchase Error", output);

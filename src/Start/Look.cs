@@ -52,7 +52,13 @@ public static class Look
 			if(texts.Any())
 				sb.Append("  texts: ").Append(string.Join(" | ", texts)).Append('\n');
 			if(list != null && list.Items.Count > 1)
-				sb.Append("  list: tile ").Append(Mathf.RoundToInt(list.ScrollArea.Value * (list.Items.Count - 1)) + 1).Append(" of ").Append(list.Items.Count).Append(" (swipe left|right)\n");
+			{
+				int tile = Mathf.RoundToInt(list.ScrollArea.Value * (list.Items.Count - 1));
+				// The character on the tile in view moves while its animation runs.
+				Animator anim = list.Items[tile].GetComponentInChildren<Animator>(true);
+				sb.Append("  list: tile ").Append(tile + 1).Append(" of ").Append(list.Items.Count).Append(" (swipe left|right)")
+					.Append(anim == null ? "" : anim.speed > 0f ? ", its character moves" : ", its character stands still").Append('\n');
+			}
 			if(buttons.Any())
 				sb.Append("  buttons: ").Append(string.Join(", ", buttons)).Append('\n');
 		}

@@ -20,6 +20,14 @@ namespace UnityEngine
 		public int fontSize { get; set; }
 		public TextAnchor alignment { get; set; }
 
+		public GUIStyle() { }
+
+		public GUIStyle(GUIStyle other)
+		{
+			fontSize = other.fontSize;
+			alignment = other.alignment;
+		}
+
 		/// <summary>An estimate: each character is 0.6 of the font size wide, a line 1.2 high (default size 13).</summary>
 		public Vector2 CalcSize(GUIContent content)
 		{

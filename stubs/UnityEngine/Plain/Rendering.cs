@@ -120,5 +120,8 @@ namespace UnityEngine
 			this.width = width;
 			this.height = height;
 		}
+
+		/// <summary>Frees the texture's pixels; there are none here.</summary>
+		public void Release() { }
 	}
 }
