@@ -92,9 +92,9 @@ namespace Assets.Core.Code.Social.SocialGameServices.Plugins
 			string key = AppConfig.Get<string>(keyName);
 
 			// progress is a 0–1 fraction scaled to percent: 0.42 reports 42, 1.5 is capped at 100.
-			float val = Mathf.Clamp(100 * progress, 0, 100);
+			float percent = Mathf.Clamp(100 * progress, 0, 100);
 
-			UnityEngine.Social.ReportProgress(key, val, status => { });
+			UnityEngine.Social.ReportProgress(key, percent, status => { });
 		}
 	}
 }
