@@ -420,8 +420,8 @@ namespace Cydalor.Core.Ads {
                 //Increment
                 failureCount = failureCount + 1;
 
-                var testing = 1;
-                if (failureCount >= testing) {
+                var failureLimit = 1;
+                if (failureCount >= failureLimit) {
                     failureCount = 0;
                 }
 
