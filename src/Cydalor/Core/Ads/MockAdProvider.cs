@@ -27,9 +27,9 @@ public class MockAdProvider : AdProvider
 	{
 		// These fixed flags mean the unavailable branch never runs, and every ad shows a Reward
 		// button.
-		bool faceAdSucceeds = true;
+		bool fakeAdSucceeds = true;
 		bool rewardAd = true;
-		if(!faceAdSucceeds)
+		if(!fakeAdSucceeds)
 		{
 			adUnavailableDelegate(requestToken);
 			return;
