@@ -239,9 +239,9 @@ namespace Cydalor.Core.UI
 			if(messageName != null && !instant)
 				gameObject.BroadcastMessage(messageName, messageParam, SendMessageOptions.DontRequireReceiver);
 
-			var evts = GetUITransitionsInChildren();
+			var uiTransitions = GetUITransitionsInChildren();
 			List<Coroutine> coroutines = new List<Coroutine>();
-			foreach(var uiTransition in evts)
+			foreach(var uiTransition in uiTransitions)
 			{
 				// Instant plays are fired without waiting; timed plays are collected so the
 				// callback waits for the slowest one.
