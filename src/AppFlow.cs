@@ -40,7 +40,7 @@ public class AppFlow : CoreBehaviour
 		}
 	}
 	
-	private void HandleSceneLoaded(UnityEngine.SceneManagement.Scene arg0, LoadSceneMode loadSceneMode)
+	private void HandleSceneLoaded(UnityEngine.SceneManagement.Scene scene, LoadSceneMode loadSceneMode)
 	{
 		this.OnEnteredScene(SingletonBehaviour<SceneManager>.Main.PreviousSceneId(), SingletonBehaviour<SceneManager>.Main.GetSceneArguments());
 	}
