@@ -82,13 +82,13 @@ public static class MathUtils {
             float angleMin = segmentSize * i;
             if(angle >= angleMin && angle <= angleMin + segmentSize) {
 
-                float placeholder1 = angleMin;
-                float placeholder2 = angleMin + halfSegmentSize;
-                if (angle > placeholder2) {
-                    placeholder1 = placeholder2 + halfSegmentSize;
+                float nearestEdge = angleMin;
+                float wedgeCenter = angleMin + halfSegmentSize;
+                if (angle > wedgeCenter) {
+                    nearestEdge = wedgeCenter + halfSegmentSize;
                 }
    
-                deviation = 1 - Mathf.InverseLerp(placeholder1, placeholder2, angle);
+                deviation = 1 - Mathf.InverseLerp(nearestEdge, wedgeCenter, angle);
                 if (tolerance-deviation >= 0) {
                     return i;
                 }
