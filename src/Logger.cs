@@ -26,7 +26,7 @@ public class Logger {
     static private List<string> filterQuery;
 
     // Setup a delegate function
-    static private Application.LogCallback ph;
+    static private Application.LogCallback logCallback;
 
     /// <summary>
     /// logMessageReceivedThreaded can call HandleLog from any thread. Each call adds another
