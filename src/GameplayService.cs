@@ -113,16 +113,16 @@ public class GameplayService : Service<GameplayService> {
 	}
 
 	private void AwardLegacyPlayerBonus() {
-		bool test1Player = PlayerPrefs.GetInt("RequestedUserSignIn", 0) == 0;
+		bool neverRequestedSignIn = PlayerPrefs.GetInt("RequestedUserSignIn", 0) == 0;
 		UnlockablesService unlockable = GetContext().GetService<UnlockablesService>();
 
 		bool awardedPlayers = PlayerPrefs.GetInt("LegacyPlayerBonus", 0) == 1;
-		if (!test1Player && !awardedPlayers) {
+		if (!neverRequestedSignIn && !awardedPlayers) {
 			var playersConfig = AppConfig.Get<Config[]>("Gameplay.Players");
 			for (var i = 0; i < 15; i++) {
 				var index = 1 + i;
-				var player = playersConfig[index];
-				string prefab = player.Get<string>("Prefab");
+				var playerConfig = playersConfig[index];
+				string prefab = playerConfig.Get<string>("Prefab");
 
 				if (prefab == null) continue;
 				if (!unlockable.IsPlayerLocked(prefab)) continue;
@@ -134,7 +134,7 @@ public class GameplayService : Service<GameplayService> {
 		}
 
 		bool awardedThemes = PlayerPrefs.GetInt("LegacyThemeBonus", 0) == 1;
-		if (!test1Player && !awardedThemes) {
+		if (!neverRequestedSignIn && !awardedThemes) {
 			string[] worlds = AppConfig.Get<string[]>("Gameplay.WorldUnlocks");
 #if UNITY_ANDROID
 			worlds = AppConfig.Get<string[]>("Legacy.Themes_Android");
@@ -423,7 +423,7 @@ public class GameplayService : Service<GameplayService> {
 		heavenPortal.Hide();
 
 		int retryCount = AppConfig.Get<int>("Gameplay.Heaven.RetryCount", 3);
-		int hasRetryed = 0;
+		int retriesUsed = 0;
 
 		int winCharacter = 0;
 
@@ -450,7 +450,7 @@ public class GameplayService : Service<GameplayService> {
 				//show multi-choice menu
 				UI.UIManager.Main.GetMenu<HeavenRetryMenu>().ShowRetry( delegate {
 					retryCount--;
-					hasRetryed++;
+					retriesUsed++;
 					retryMenuClosed = true;
 					oldStraw = player.DetachStraw();
 					RespawnActors();
@@ -674,7 +674,7 @@ public class GameplayService : Service<GameplayService> {
 
 	private void ShowGameOverMenu(bool rewarded) {
 
-		System.Action gameOverMenu = delegate {
+		System.Action showGameOverMenu = delegate {
 			UI.UIManager.Main.ShowMenu<GameOverMenu>();
 
 			Theme unlocked = UI.UIManager.Main.GetMenu<GameOverMenu>().themeSelector.ShowLastUnlocked(rewarded);
@@ -694,22 +694,22 @@ public class GameplayService : Service<GameplayService> {
 		else if (gamePlayCount > 0 && gamePlayCount % promoRunInterval == 0) {
 			//purchase random new character
 			UnlockablesService service = GetContext().GetService<UnlockablesService>();
-			UnlockablePlayer packLink = service.GetRandomNewPlayer(false);
-			if (packLink != null) {
-				UI.UIManager.Main.ShowMenu<StorePromoMenu>(tag: packLink);
+			UnlockablePlayer newPlayer = service.GetRandomNewPlayer(false);
+			if (newPlayer != null) {
+				UI.UIManager.Main.ShowMenu<StorePromoMenu>(tag: newPlayer);
 			}
 		}
 		else if (SingletonBehaviour<Ads.AdManager>.Main.IsPreloaded(Ads.AdTypes.RewardVideo) && Score.Current >= 3) {
 			ContinueGameMenu menu = UI.UIManager.Main.GetMenu<ContinueGameMenu>();
 			if (menu != null) {
-				menu.ShowContinueChoice(ContinueGame, gameOverMenu);
+				menu.ShowContinueChoice(ContinueGame, showGameOverMenu);
 			}
 		}
 		else if (!OilHunt2PromoMenu.HasInteracted) {
 			UI.UIManager.Main.ShowMenu<OilHunt2PromoMenu>();
 		}
 
-		gameOverMenu();
+		showGameOverMenu();
 	}
 
 	/// Handle expand straw gameplay ( if player has taped or not )
@@ -772,9 +772,9 @@ public class GameplayService : Service<GameplayService> {
 		Vector3 currentPos = player.transform.position;
 
 		float distToPortal = playerLvl.DistanceToHeavenPortal;
-		int closestBlock = -1;
-		Vector3 towardsPlayer = currentPos;
-		towardsPlayer.x += distToPortal;
+		int closestBlockIndex = -1;
+		Vector3 portalPosition = currentPos;
+		portalPosition.x += distToPortal;
 
 		int blockNum = -1;
 		foreach (Checkpoint checkpoint in LevelPanner.AllCheckpoints) {
@@ -782,18 +782,18 @@ public class GameplayService : Service<GameplayService> {
 			Vector3 pos = checkpoint.transform.position;
 			float distance = Mathf.Abs(pos.x - currentPos.x);
 			if (distance > distToPortal) {
-				closestBlock = blockNum;
+				closestBlockIndex = blockNum;
 				break;
 			}
 		}
 
-		bool found = closestBlock > -1;
+		bool found = closestBlockIndex > -1;
 		if (!found)
 			return;
 
-		LevelBlock closestObj = LevelPanner.MainPanner.GetBlock(closestBlock);
-		if (closestObj != null) {
-			HeavenPortalSetup(closestObj, towardsPlayer);
+		LevelBlock closestBlock = LevelPanner.MainPanner.GetBlock(closestBlockIndex);
+		if (closestBlock != null) {
+			HeavenPortalSetup(closestBlock, portalPosition);
 		}
 	}
 
@@ -841,16 +841,16 @@ public class GameplayService : Service<GameplayService> {
 		}
 
 		if (PlayerConfig.Get<string>("SelectedPlayer") == "Santa") {
-			DarkTonic.MasterAudio.PlaylistController playlistName = DarkTonic.MasterAudio.PlaylistController.InstanceByName("SpechialMusicPlaylistController");
+			DarkTonic.MasterAudio.PlaylistController playlistController = DarkTonic.MasterAudio.PlaylistController.InstanceByName("SpechialMusicPlaylistController");
 
-			if (playlistName.PlaylistState != DarkTonic.MasterAudio.PlaylistController.PlaylistStates.Playing && !IsHeaven) {
+			if (playlistController.PlaylistState != DarkTonic.MasterAudio.PlaylistController.PlaylistStates.Playing && !IsHeaven) {
 				DarkTonic.MasterAudio.MasterAudio.FireCustomEvent("SpechialSounsSnapEvent", transform, forceRestart: true);
 			}
 		}
 		else {
-			DarkTonic.MasterAudio.PlaylistController playlistName = DarkTonic.MasterAudio.PlaylistController.InstanceByName("Music_1_PlaylistController");
+			DarkTonic.MasterAudio.PlaylistController playlistController = DarkTonic.MasterAudio.PlaylistController.InstanceByName("Music_1_PlaylistController");
 
-			if (playlistName.PlaylistState != DarkTonic.MasterAudio.PlaylistController.PlaylistStates.Playing && !IsHeaven) {
+			if (playlistController.PlaylistState != DarkTonic.MasterAudio.PlaylistController.PlaylistStates.Playing && !IsHeaven) {
 				DarkTonic.MasterAudio.MasterAudio.FireCustomEvent("DefaultSounsSnapEvent", transform, forceRestart: true);
 
 				SetThemeBackMusic();
@@ -886,47 +886,47 @@ public class GameplayService : Service<GameplayService> {
 	///</summary>
 	void SetThemeBackMusic() {
 
-		DarkTonic.MasterAudio.PlaylistController playlistName = DarkTonic.MasterAudio.PlaylistController.InstanceByName("Back_Birds_PlaylistController");
+		DarkTonic.MasterAudio.PlaylistController playlistController = DarkTonic.MasterAudio.PlaylistController.InstanceByName("Back_Birds_PlaylistController");
 		switch (nextTheme) {
 			case Theme.Beach:
 				print("Case Beach");
-				playlistName.TriggerPlaylistClip("Beach");
+				playlistController.TriggerPlaylistClip("Beach");
 				break;
 			case Theme.Dirt:
 				print("Case Dirt");
-				playlistName.TriggerPlaylistClip("BirdsBackround");
+				playlistController.TriggerPlaylistClip("BirdsBackround");
 				break;
 			case Theme.Forest:
 				print("Case Forest");
-				playlistName.TriggerPlaylistClip("BirdsBackround");
+				playlistController.TriggerPlaylistClip("BirdsBackround");
 				break;
 			case Theme.Jungle:
 				print("Case Jungle");
-				playlistName.TriggerPlaylistClip("Jungle");
+				playlistController.TriggerPlaylistClip("Jungle");
 				break;
 			case Theme.Sand:
 				print("Case Sand");
-				playlistName.TriggerPlaylistClip("Sand");
+				playlistController.TriggerPlaylistClip("Sand");
 				break;
 			case Theme.Sea:
 				print("Case Sea");
-				playlistName.TriggerPlaylistClip("Sea");
+				playlistController.TriggerPlaylistClip("Sea");
 				break;
 			case Theme.Snow:
 				print("Case Snow");
-				playlistName.TriggerPlaylistClip("Snow");
+				playlistController.TriggerPlaylistClip("Snow");
 				break;
 			case Theme.Swamp:
 				print("Case Swamp");
-				playlistName.TriggerPlaylistClip("Swamp");
+				playlistController.TriggerPlaylistClip("Swamp");
 				break;
 			case Theme.Moon:
 				print("Case Moon");
-				playlistName.TriggerPlaylistClip("Moon");
+				playlistController.TriggerPlaylistClip("Moon");
 				break;
 			default:
 				print("Default Case");
-				playlistName.TriggerPlaylistClip("BirdsBackround");
+				playlistController.TriggerPlaylistClip("BirdsBackround");
 				break;
 		}
 	}
