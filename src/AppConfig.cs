@@ -196,8 +196,7 @@ public class Config : IEnumerable<KeyValuePair<string, object>> {
 			return null;
 		}
 		JSONNode node = JSON.Parse (configText.text);
-		Config cfg = new Config(node as JSONClass);
-		return cfg;
+		return new Config(node as JSONClass);
 	}
 
 	/// <summary>

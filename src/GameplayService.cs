@@ -14,8 +14,7 @@ public class GameplayService : Service<GameplayService> {
 		private set {
 			theme = value;
 			UseOptionalPanners = theme == Theme.Moon;
-			int themeChoice = (int)theme;
-			PlayerPrefs.SetInt("PlayerThemeChoice", themeChoice);
+			PlayerPrefs.SetInt("PlayerThemeChoice", (int)theme);
 		}
 	}
 
@@ -59,8 +58,7 @@ public class GameplayService : Service<GameplayService> {
 	protected override void Awake() {
 		base.Awake();
 
-		int theme = PlayerPrefs.GetInt("PlayerThemeChoice", (int)this.theme);
-		Theme = (Theme)theme;
+		Theme = (Theme)PlayerPrefs.GetInt("PlayerThemeChoice", (int)this.theme);
 
 		UpdateTodaysBestScore();
 	}

@@ -29,8 +29,7 @@ public class OilHunt2PromoMenu : UIMenu
     {
         get
         {
-            int v = PlayerConfig.Get<int>(KEY_INTERACTED, 0);
-            return v == 1;
+            return PlayerConfig.Get<int>(KEY_INTERACTED, 0) == 1;
         }
     }
 
