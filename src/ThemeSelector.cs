@@ -195,12 +195,12 @@ public class ThemeSelector : CoreBehaviour {
 
     public void PageTheme(int page)
     {
-        int num = selectedIdx + page;
+        int targetIdx = selectedIdx + page;
         // Paging stops at either end without wrapping.
-        if (num < 0 || num >= allThemes.Count)
+        if (targetIdx < 0 || targetIdx >= allThemes.Count)
         {
             return;
         }
-        SetLevelTheme(num);
+        SetLevelTheme(targetIdx);
     }
 }
