@@ -31,9 +31,9 @@ public class PlayerConfig {
 		// The manager object survives scene loads and is created once; repeated Load calls
 		// reinitialise it.
 		if (_userSettingsManager == null) {
-			GameObject obj = new GameObject("UserSettingsManager");
-			GameObject.DontDestroyOnLoad(obj);
-			_userSettingsManager = obj.AddComponent<UserSettingsManager>();
+			GameObject managerObject = new GameObject("UserSettingsManager");
+			GameObject.DontDestroyOnLoad(managerObject);
+			_userSettingsManager = managerObject.AddComponent<UserSettingsManager>();
 		}
 		_userSettingsManager.UserSettingsInit(config);
 		_userSettingsManager.Load(ConflictResolutionPolicy.TakeNewest).Then (() => {
