@@ -91,10 +91,10 @@ public class PagedScrollArea : CoreBehaviour
 		{
 			index++;
 			// Only x distance counts, so the list is assumed to scroll horizontally.
-			Vector3 v1 = new Vector3(item.transform.position.x, 0);
-			Vector3 v2b = new Vector3(scrollArea.transform.position.x, 0);
+			Vector3 itemPosition = new Vector3(item.transform.position.x, 0);
+			Vector3 areaPosition = new Vector3(scrollArea.transform.position.x, 0);
 			
-			float dist = Vector3.Distance(v1, v2b);
+			float dist = Vector3.Distance(itemPosition, areaPosition);
 			if(dist < smallestDistance)
 			{
 				closest = index;
