@@ -374,8 +374,8 @@ public class Player : CoreBehaviour
 
     public void PlayBubbleEffect()
     {
-        GameObject w = Instantiate(bubbleWhirlEffect);
+        GameObject bubbleWhirl = Instantiate(bubbleWhirlEffect);
         // Offset to the left of the straw spawn point and slightly above it.
-        w.transform.position = strawSpawn.transform.position - new Vector3(1.0f, -0.1f, 0.0f);
+        bubbleWhirl.transform.position = strawSpawn.transform.position - new Vector3(1.0f, -0.1f, 0.0f);
     }
 }
