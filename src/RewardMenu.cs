@@ -220,7 +220,7 @@ public class RewardMenu : UIMenu {
 			startPlayingWithText.text = string.Format(format, reward.player.Name);
 			rewardSprite.gameObject.SetActive(false);
 
-			spawnedRewardObject = (GameObject)Instantiate(reward.player.Prefab, rewardContainer.position, rewardContainer.rotation);
+			spawnedRewardObject = Instantiate(reward.player.Prefab, rewardContainer.position, rewardContainer.rotation);
 			spawnedRewardObject.transform.parent = rewardContainer;
 
 			Renderer[] spawnedRenderers = spawnedRewardObject.GetComponentsInChildren<Renderer>();

@@ -12,7 +12,7 @@ public class SortingLayerParticleEffect : MonoBehaviour {
     /// object's Renderer.
     /// </summary>
     void Start() {
-        ((Component)this.GetComponent<ParticleSystem>()).GetComponent<Renderer>().sortingLayerName = sortingLayerName;
-        ((Component)this.GetComponent<ParticleSystem>()).GetComponent<Renderer>().sortingOrder = sortingLayerOrder;
+        this.GetComponent<ParticleSystem>().GetComponent<Renderer>().sortingLayerName = sortingLayerName;
+        this.GetComponent<ParticleSystem>().GetComponent<Renderer>().sortingOrder = sortingLayerOrder;
     }
 }

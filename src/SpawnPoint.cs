@@ -71,7 +71,7 @@ public class SpawnPoint : CoreBehaviour {
     /// </summary>
     public virtual GameObject Spawn(GameObject go) {
         if (go != null && MeetsSpawnCriteria()) {
-            spawnedPrefab = (GameObject)GameObject.Instantiate(go, transform.position, transform.rotation);
+            spawnedPrefab = GameObject.Instantiate(go, transform.position, transform.rotation);
             // Parenting keeps the world pose, so the instance stays exactly on the point.
             spawnedPrefab.transform.parent = this.transform;
 
