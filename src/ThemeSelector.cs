@@ -150,8 +150,7 @@ public class ThemeSelector : CoreBehaviour {
                 string tag = string.Format("Theme{0}", nextTheme);
                 PurchaseItem productData = SingletonMonoBehaviour<PurchaseManager>.Main.GetProduct(tag);
                 // Shows "--" when the store product is not loaded.
-                string priceText = (productData != null) ? productData.GetDisplayPrice(buyText.TextMesh.font) : "--";
-                buyText.text = priceText;
+                buyText.text = (productData != null) ? productData.GetDisplayPrice(buyText.TextMesh.font) : "--";
             }
             return;
         }
