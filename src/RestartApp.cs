@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// This class gets added to Scaena so that in editor mode, it can do a cool restart of the app.
+/// This class gets added to scenes so that in editor mode, it can do a cool restart of the app.
 /// </summary>
 public class RestartApp : MonoBehaviour {
     /// <summary>
